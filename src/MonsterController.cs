@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it adds no behaviour to its object.
+/// </summary>
+public class MonsterController : MonoBehaviour
+{
+    void Start()
+    {
+    }
+    
+    void Update()
+    {
+    }
+}
