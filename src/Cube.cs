@@ -44,7 +44,7 @@ public class Cube : MonoBehaviour
             baseProperty.fightTypeState = value;
             switch (value)
             {
-                case CubeSetting.FightType.block:
+                case CubeSetting.FightType.cube:
                     {
                         meshRender.enabled = true;
                         if (turret)

@@ -51,7 +51,7 @@ public class UIAdsWindow : MonoBehaviour
             if (SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(productTag) == false)
             {
                 bool founedAndDestroy = false;
-                for (int i = 0; i < DataManager.Instance.CardsData.m_Data.Count; ++i)
+                for (int i = 0; i < DataManager.Instance.CardsData.m_Data.Length; ++i)
                 {
                     CardsData.Data data = DataManager.Instance.CardsData.m_Data[i];
                     int SavedAmount = SaveData.CARD.LOAD_SHOP_CARD_PRODUCT(data.type, data.quality, productTag);

@@ -1,0 +1,10 @@
+
+namespace brivario.achievement
+{
+    /// <summary>
+    /// A daily task shown by TaskListItem.
+    /// </summary>
+    public class Task
+    {
+    }
+}
