@@ -202,6 +202,7 @@ static class BootScene
         ufo.freeButton = NamedButton("UFOAd_Free", ufo.transform);
         ufo.closeButton = NamedButton("UFOAd_Close", ufo.transform);
         ufo.closeButton.onClick.AddListener(() => UIManager.HideUiElement("UFOAd_Window", Popup));
+        ufo.freeButton.onClick.AddListener(() => UIManager.HideUiElement("UFOAd_Window", Popup));
         ufo.title = Make.UI<Text>("Title", ufo.transform);
 
         Offer("AutoMerge", Element("AutoMergeAds_Window", Popup, canvas, true), AdsManager.AdsType.AutoMerge);

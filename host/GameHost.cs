@@ -36,13 +36,15 @@ public class GameHost
 
     void OnGameEvent(string gameEvent)
     {
-        // The level scene loads asynchronously in Unity: it arrives at the next frame.
+        // The level scene loads asynchronously in Unity: it arrives later, not within this call.
         if (gameEvent.StartsWith("LoadLevel_"))
             pendingLevel = int.Parse(gameEvent.Substring("LoadLevel_".Length));
     }
 
     public void Frame()
     {
+        EngineLoop.Frame(FrameTime);
+        // The level scene arrives once the frame has ended, after an unloaded level is gone.
         if (pendingLevel >= 0)
         {
             int level = pendingLevel;
@@ -50,7 +52,6 @@ public class GameHost
             LevelScene.Load(level);
             GameManager.Instance.OnSceneLoadCompleted();
         }
-        EngineLoop.Frame(FrameTime);
     }
 
     public void Run(float seconds)

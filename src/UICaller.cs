@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -397,19 +396,12 @@ public static class UICaller
 
         SceneLoader loader = GetElement(SCENE_LOADER_PANEL, CATEGORY_MAIN).GetComponentInChildren<SceneLoader>(true);
         loader.UnloadLevel();
-        // The old level objects go at the end of the frame; the level loads after that.
-        loader.StartCoroutine(LoadLevelNextFrame(loader, ignoreTimeScale));
+        loader.LoadLevel(GameSettings.GET_SCENE_AND_WAY_CODE().Item1, ignoreTimeScale);
 
         DOVirtual.DelayedCall(1.0f, () =>
         {
             Hide(SCENE_LOADER_PANEL, CATEGORY_MAIN);
         }, ignoreTimeScale);
-    }
-
-    static IEnumerator LoadLevelNextFrame(SceneLoader loader, bool ignoreTimeScale)
-    {
-        yield return null;
-        loader.LoadLevel(GameSettings.GET_SCENE_AND_WAY_CODE().Item1, ignoreTimeScale);
     }
     #endregion
 }

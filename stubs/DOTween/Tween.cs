@@ -73,9 +73,9 @@ namespace DG.Tweening
         internal void DoKill(bool complete)
         {
             if (!active) return;
-            if (complete) CompleteNow();
             active = false;
             TweenManager.Remove(this);
+            if (complete && !IsLastLoop) CompleteNow();
         }
     }
 

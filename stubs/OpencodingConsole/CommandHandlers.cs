@@ -45,15 +45,6 @@ namespace Opencoding.CommandHandlerSystem
         }
 
         static readonly List<Command> commands = new List<Command>();
-        static List<string> printed;
-
-        static CommandHandlers()
-        {
-            Application.logMessageReceived += (condition, stackTrace, type) => {
-                if (printed != null)
-                    printed.Add(condition);
-            };
-        }
 
         public static void RegisterCommandHandlers(Type type)
         {
@@ -72,8 +63,7 @@ namespace Opencoding.CommandHandlerSystem
             commands.RemoveAll(c => c.Method.DeclaringType == type);
         }
 
-        // Stand-in only: runs "name arg…"; returns the lines the command logged, "Done: <line>" if none,
-        // or "Error: …".
+        // Stand-in only: runs "name arg…"; returns "Done: <line>" or "Error: …".
         public static string Execute(string line)
         {
             string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -84,8 +74,6 @@ namespace Opencoding.CommandHandlerSystem
             if (parts.Length - 1 != ps.Length)
                 return "Error: " + cmd.Name + " takes " + ps.Length + " argument(s)";
             object[] args = new object[ps.Length];
-            List<string> lines = new List<string>();
-            printed = lines;
             try {
                 for (int i = 0; i < ps.Length; i++)
                     args[i] = ConvertArgument(parts[i + 1], ps[i].ParameterType);
@@ -94,10 +82,8 @@ namespace Opencoding.CommandHandlerSystem
                 return "Error: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message;
             } catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException) {
                 return "Error: " + e.Message;
-            } finally {
-                printed = null;
             }
-            return lines.Count > 0 ? string.Join("\n", lines) : "Done: " + string.Join(" ", parts);
+            return "Done: " + string.Join(" ", parts);
         }
 
         // Stand-in only: one line per command: "name | description | preset, preset…".
