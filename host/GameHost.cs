@@ -124,6 +124,8 @@ public class GameHost
         GameObject go = GameObject.Find(name);
         if (go == null)
             return "no active object named " + name;
+        if (UIManager.Instance.ButtonClicksDisabled)
+            return "button clicks are disabled";
         Toggle toggle = go.GetComponent<Toggle>();
         Button button = go.GetComponent<Button>();
         if (toggle != null)
