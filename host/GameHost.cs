@@ -18,6 +18,7 @@ public class GameHost
     public const float FrameTime = 1f / 60f;
     public static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
 
+    static Action<string> gameEventHandler;
     int pendingLevel = -1;
 
     /// <summary>Starts the game as a player start would: the boot scene with an existing save file.</summary>
@@ -28,8 +29,10 @@ public class GameHost
         MessengerInternal.eventTable.Clear();
         PlayerPrefs.FilePath = prefsPath;
         LocalizationManager.LoadTerms(Path.Combine(DataFolder, "Localization.json"));
-        UIManager.OnGameEvent -= OnGameEvent;
-        UIManager.OnGameEvent += OnGameEvent;
+        // One game at a time listens: a new start replaces the last one.
+        UIManager.OnGameEvent -= gameEventHandler;
+        gameEventHandler = OnGameEvent;
+        UIManager.OnGameEvent += gameEventHandler;
         Prefabs.Register();
         BootScene.Build();
     }
