@@ -373,7 +373,7 @@ public class GameSettings {
             // Extra gold is a random bonus from 0 to a fifth of the current value, inclusive,
             // since the int overload of Random.Range excludes its upper bound; at 20 gold that
             // adds 0 to 4.
-            goldValue += (uint)Convert.ToUInt32(UnityEngine.Random.Range(0, (goldValue) / 5 + 1));
+            goldValue += (uint)Convert.ToUInt32(UnityEngine.Random.Range(0, (int)(goldValue / 5) + 1));
         }
 
 		// 乘算益處

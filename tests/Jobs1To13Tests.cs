@@ -1,23 +1,424 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using DoozyUI;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-public class JobExplore
+public class JobTests1
 {
-    readonly ITestOutputHelper o;
-    public JobExplore(ITestOutputHelper o) { this.o = o; }
-
-    [Fact]
-    public void Explore()
+    static void SaveCell(int type, int index, CubeSetting.ColorType color, int level)
     {
-        var log = TestGame.CaptureLog();
-        GameHost host = TestGame.StartPlaying(1, () => {
+        PlayerPrefs.SetString("CONTAINER_CUBE_" + type + "_" + index, (int)color + "," + level);
+    }
+
+    static void SaveMerge(int index, int level, CubeSetting.ColorType color = CubeSetting.ColorType.yellow)
+    {
+        SaveCell((int)SaveData.CONTAINER_DATA_TYPE.MERGE, index, color, level);
+    }
+
+    static void SaveTurret(int index, int level)
+    {
+        SaveCell((int)SaveData.CONTAINER_DATA_TYPE.TURRET, index, CubeSetting.ColorType.yellow, level);
+    }
+
+    static bool Visible(string element)
+    {
+        return UnityEngine.Object.FindObjectsOfType<UIElement>().Any(e => e.isVisible && e.elementName == element);
+    }
+
+    static void RunUntil(GameHost host, Func<bool> done, float maxSeconds)
+    {
+        for (float t = 0; t < maxSeconds && !done(); t += GameHost.FrameTime)
+            host.Frame();
+    }
+
+    static int Level(CubeContainer cell)
+    {
+        return cell.Cube == null ? 0 : cell.Cube.CubeLevel;
+    }
+
+    static int Kills
+    {
+        get { return SaveData.GetInt("exmonster_kills", 0); }
+    }
+
+    // Job 1
+    [Fact]
+    public void StartBuildsTheBoardFromTheSaveAndStartsTheFirstMission()
+    {
+        List<string> log = TestGame.CaptureLog();
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
             SaveData.CONTAINER_ON_MERGE_LEVEL_MAP_X.VALUE = 6;
-            PlayerPrefs.SetString("CONTAINER_CUBE_2_0", "0,5");
-        }, 0);
-        for (int i = 0; i < 30; i++) { host.Run(1); o.WriteLine(i + ": " + host.State()); }
-        o.WriteLine(string.Join("\n", log.Take(200)));
+            SaveMerge(2, 3, CubeSetting.ColorType.red);
+        });
+
+        CubeManager cubes = GameManager.Instance.CubeManager;
+        Assert.Equal(16, GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_MERGE).GetComponentsInChildren<ContainerOnMerge>().Length);
+        Assert.Equal(12, cubes.ContainerOnTurretList.Count);
+        Assert.NotNull(cubes.AshcanContainer);
+        Assert.Equal(6, cubes.CountUnlockedMergeCell());
+        Assert.True(host.MergeCell(6).Locked);
+        Assert.Equal(1, cubes.CountUnlockedTurretCell());
+        Assert.Equal(CubeSetting.ColorType.red, host.MergeCell(2).Cube.ColorType);
+        Assert.Equal(3, host.MergeCell(2).Cube.CubeLevel);
+        Assert.Equal(100, UnityEngine.Object.FindObjectOfType<SceneLoader>().bar.valueCurrent);
+        Assert.Equal(5.55f, Camera.main.fieldOfView, 2);
+        Assert.Contains("[DoozyUI] PlayMusic " + GameSettings.MUSIC_STRING, log);
+        Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
+    }
+
+    // Job 2
+    [Fact]
+    public void WonMissionRaisesTheLevelAndUnlocksATurretCell()
+    {
+        GameHost host = TestGame.StartPlaying(2, () => SaveTurret(0, 6));
+        RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE == 3, 30);
+
+        Assert.Equal(3, SaveData.MISSION_LEVEL.VALUE);
+        Assert.Equal(3, SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE);
+        Assert.Equal(2, SaveData.CONTAINER_ON_TURRET_LEVEL_MAP_X.VALUE);
+        Assert.False(host.TurretCell(1).Locked);
+        Assert.True(Visible("UnlockedTip_Window"));
+    }
+
+    // Job 2
+    [Fact]
+    public void LostMissionLowersTheLevelAndRestarts()
+    {
+        GameHost host = TestGame.StartPlaying(3);
+        RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE != 3, 30);
+
+        Assert.Equal(2, SaveData.MISSION_LEVEL.VALUE);
+        Assert.Equal(1, SaveData.LOST_COUNT_FOR_UFO.VALUE);
+        Assert.Empty(GameManager.Instance.MissionManager.enemyList);
+        host.Run(5);
+        Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
+    }
+
+    // Job 3
+    [Fact]
+    public void TurretShootsTheEnemyInRange()
+    {
+        GameHost host = TestGame.StartPlaying(1, () => SaveTurret(0, 5));
+        Cube turret = host.TurretCell(0).Cube;
+        Assert.NotNull(turret.Turret);
+        Quaternion start = turret.transform.rotation;
+        List<Enemy> hit = new List<Enemy>();
+        Messenger<Enemy, double, CubeSetting.ColorType, bool>.AddListener(DLEvents.UI_HIT_ENEMY, (e, v, c, crit) => hit.Add(e));
+
+        RunUntil(host, () => hit.Count > 0, 10);
+
+        Assert.NotEmpty(hit);
+        Assert.True(hit[0].CurrentLife < hit[0].MaxLife);
+        Assert.True(hit[0].lifeBarContainer.lifeBar.gameObject.activeSelf);
+        Assert.True(GameManager.Instance.BulletContainer.childCount > 0);
+        Assert.NotEqual(start, turret.transform.rotation);
+        host.Run(3);
+        Assert.True(Kills > 0);
+    }
+
+    // Job 4
+    [Fact]
+    public void KillsPayGoldAndDoubleCoinPaysTwice()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveTurret(0, 6);
+            SaveData.ADS_DOUBLE_COIN_TIME.VALUE = 300;
+        });
+        RunUntil(host, () => Kills > 0, 15);
+        Assert.Equal(20u, SaveData.GOLD.GetGold());
+        Assert.True(GameManager.Instance.Coin3DContainer.childCount >= 2);
+
+        RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE == 2, 20);
+        host.Run(4);
+        Assert.Equal(10, Kills);
+        Assert.Equal(20u + 2u * 10u, SaveData.GOLD.GetGold());
+    }
+
+    // Job 5
+    [Fact]
+    public void BuyCubeButtonPaysForACubeUntilTheBoardIsFull()
+    {
+        List<string> log = TestGame.CaptureLog();
+        GameHost host = TestGame.StartPlaying(1, () => SaveData.GOLD.AddGold(80, false, false));
+        uint price = GameSettings.BUY_CUBE_PRICE(1);
+
+        host.Execute("click BuyCubeButton");
+        host.Run(1);
+        Assert.Equal(100u - price, SaveData.GOLD.GetGold());
+        Assert.Single(Enumerable.Range(0, 16), i => host.MergeCell(i).Cube != null);
+        Assert.Equal(CubeSetting.ColorType.yellow, Enumerable.Range(0, 4).Select(i => host.MergeCell(i).Cube).First(c => c != null).ColorType);
+
+        for (int i = 0; i < 3; i++)
+            host.Execute("click BuyCubeButton");
+        host.Run(1);
+        Assert.All(Enumerable.Range(0, 4), i => Assert.Equal(1, Level(host.MergeCell(i))));
+        Assert.Equal(100u - 4 * price, SaveData.GOLD.GetGold());
+
+        log.Clear();
+        host.Execute("click BuyCubeButton");
+        host.Run(1);
+        Assert.Equal(4, GameManager.Instance.CubeManager.GetCubeNum());
+        Assert.Equal(100u - 4 * price, SaveData.GOLD.GetGold());
+        Assert.Contains("[DoozyUI] PlaySound Error", log);
+    }
+
+    // Job 6
+    [Fact]
+    public void AutoMergeJoinsTwoBoughtCubes()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveData.ADS_AUTO_MERGE_TIME.VALUE = 300;
+            SaveData.AUTO_MERGE_SWITCH_UNLOCKED.VALUE = true;
+            SaveData.AUTO_MERGE_SWITCH.VALUE = true;
+        });
+        host.Execute("click BuyCubeButton");
+        host.Execute("click BuyCubeButton");
+        host.Run(2);
+
+        List<Cube> cubes = GameManager.Instance.CubeManager.cubeList;
+        Assert.Single(cubes);
+        Assert.Equal(2, cubes[0].CubeLevel);
+        Assert.Equal(1, SaveData.GetInt("excount_cube_merges"));
+        Assert.Equal(1, SaveData.GetInt("excount_cube_merges_yellow"));
+        int index = GameManager.Instance.CubeManager.ContainerIndexOnMerge(cubes[0].Container);
+        Assert.Equal(2, SaveData.CONTAINER_CUBE_DATA_LOAD(SaveData.CONTAINER_DATA_TYPE.MERGE, index).Item2);
+    }
+
+    // Job 7
+    [Fact]
+    public void DragBuildsATurretSwapsMergesAndGoesBack()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveMerge(0, 2);
+            SaveMerge(1, 3);
+            SaveMerge(2, 3);
+        });
+
+        host.Execute("drag m0 t0");
+        Cube turret = host.TurretCell(0).Cube;
+        Assert.Null(host.MergeCell(0).Cube);
+        Assert.Equal(2, turret.CubeLevel);
+        Assert.Equal(CubeSetting.FightType.turret, turret.FightTypeState);
+        Assert.NotNull(turret.Turret);
+
+        host.Execute("drag m1 t0");
+        Assert.Equal(3, Level(host.TurretCell(0)));
+        Assert.Equal(2, Level(host.MergeCell(1)));
+        Assert.Equal(CubeSetting.FightType.cube, host.MergeCell(1).Cube.FightTypeState);
+        Assert.Equal(2, SaveData.CONTAINER_CUBE_DATA_LOAD(SaveData.CONTAINER_DATA_TYPE.MERGE, 1).Item2);
+
+        host.Execute("drag t0 m2");
+        Assert.Null(host.TurretCell(0).Cube);
+        Assert.Equal(4, Level(host.MergeCell(2)));
+
+        host.Execute("drag m1 m10");
+        Assert.Equal(2, Level(host.MergeCell(1)));
+        Assert.Equal(Vector3.zero, host.MergeCell(1).Cube.transform.localPosition);
+    }
+
+    // Job 7
+    [Fact]
+    public void AshcanSellsAfterConfirmAndKeepsTheLastThreeCubes()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveMerge(0, 1);
+            SaveMerge(1, 2, CubeSetting.ColorType.red);
+            SaveMerge(2, 3);
+            SaveMerge(3, 4, CubeSetting.ColorType.red);
+        });
+
+        host.Execute("drag m3 ashcan");
+        Assert.True(Visible("Tip_Window"));
+        Assert.Equal(4, GameManager.Instance.CubeManager.GetCubeNum());
+        host.Execute("click ConfirmButton");
+        host.Run(4);
+        Assert.Equal(3, GameManager.Instance.CubeManager.GetCubeNum());
+        Assert.Null(host.MergeCell(3).Cube);
+        Assert.Equal(20u + GameSettings.SELL_CUBE_PRICE(4), SaveData.GOLD.GetGold());
+        Assert.True(SaveData.SOLD_CUBE.VALUE);
+
+        host.Execute("drag m0 ashcan");
+        Assert.True(Visible("Tip_Window"));
+        Assert.False(GameObject.Find("CancelButton"));
+        host.Execute("click ConfirmButton");
+        host.Run(1);
+        Assert.Equal(1, Level(host.MergeCell(0)));
+        Assert.Equal(3, GameManager.Instance.CubeManager.GetCubeNum());
+    }
+
+    // Job 8
+    [Fact]
+    public void CubeCraterUpgradeReplacesLowerCubes()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveMerge(0, 1);
+            SaveMerge(1, 2, CubeSetting.ColorType.red);
+            SaveMerge(2, 5);
+        });
+        Cube high = host.MergeCell(2).Cube;
+
+        SaveData.SetInt("UPGRADES_LEVEL_" + (int)UpgradeData.UpgradeDataType.CubeCrater, 3);
+        Messenger<UpgradeData.UpgradeDataType>.Broadcast(DLEvents.UI_UPGRADES, UpgradeData.UpgradeDataType.CubeCrater);
+        host.Run(1);
+
+        Assert.Equal(3, Level(host.MergeCell(0)));
+        Assert.Equal(3, Level(host.MergeCell(1)));
+        Assert.Equal(CubeSetting.ColorType.red, host.MergeCell(1).Cube.ColorType);
+        Assert.Same(high, host.MergeCell(2).Cube);
+        Assert.Equal(3, SaveData.CONTAINER_CUBE_DATA_LOAD(SaveData.CONTAINER_DATA_TYPE.MERGE, 0).Item2);
+        Assert.Equal(3, GameManager.Instance.CubeManager.GetCubeNum());
+    }
+
+    // Job 9
+    [Fact]
+    public void TimeLeapCardsAreOpenedOnLoadAndListed()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveData.IS_LEAPTING_THROUGH_TIME.VALUE = true;
+            PlayerPrefs.SetInt("CARD_" + (int)CardsData.CardType.CoinDropRate + "_0_UNOPENED", 2);
+        });
+
+        Assert.False(SaveData.IS_LEAPTING_THROUGH_TIME.VALUE);
+        Assert.Equal(0, SaveData.CARD.LOAD(CardsData.CardType.CoinDropRate, CardsData.Quality.Normal, false));
+        Assert.Equal(2, SaveData.CARD.LOAD(CardsData.CardType.CoinDropRate, CardsData.Quality.Normal, true));
+        Assert.True(Visible("GetNewCard_Window"));
+        CardsData.Data row = DataManager.Instance.CardsData.m_Data.First(d => d.type == CardsData.CardType.CoinDropRate && d.quality == CardsData.Quality.Normal);
+        Assert.Equal(2 * row.effectValue, GameSettings.CARDS_ADDITION(CardsData.CardType.CoinDropRate));
+
+        host.Run(3);
+        Assert.Equal("clicked CloseButton", host.Execute("click CloseButton"));
+        Assert.False(Visible("GetNewCard_Window"));
+        host.Execute("click CardsButton");
+        Assert.Equal(1, GameObject.Find("Cards_Window").GetComponentsInChildren<CardsListItem>().Length);
+    }
+
+    // Job 10
+    [Fact]
+    public void CardShopSellsForGemsAfterConfirmThenRollsANewOffer()
+    {
+        GameHost host = TestGame.StartPlaying(1, () => SaveData.GEM.VALUE = 10000);
+        host.Execute("click ShopButton");
+        Assert.True(Visible("Shop_Window"));
+        int price = int.Parse(GameObject.Find("BuyCard_1").transform.Find("Price").GetComponent<UnityEngine.UI.Text>().text);
+
+        host.Execute("click BuyCard_1_Buy");
+        Assert.True(Visible("Tip_Window"));
+        Assert.Equal(10000, SaveData.GEM.VALUE);
+        host.Execute("click ConfirmButton");
+        host.Run(1);
+
+        Assert.Equal(10000 - price, SaveData.GEM.VALUE);
+        Assert.True(Visible("GetNewCard_Window"));
+        Assert.True(SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(11));
+        Assert.Equal("BuyCard_1_Buy is not clickable", host.Click("BuyCard_1_Buy"));
+
+        Messenger.Broadcast(DLEvents.UI_FLUSH_CARD_SHOP);
+        Assert.False(SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(11));
+        Assert.Equal("clicked BuyCard_1_Buy", host.Click("BuyCard_1_Buy"));
+    }
+
+    // Job 10
+    [Fact]
+    public void CardShopWithoutGemsShowsTheTip()
+    {
+        GameHost host = TestGame.StartPlaying();
+        host.Execute("click ShopButton");
+        host.Execute("click BuyCard_2_Buy");
+
+        Assert.True(Visible("Tip_Window"));
+        Assert.Equal(I2.Loc.ScriptLocalization.NotEnoughGems, GameObject.Find("TipText").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.False(GameObject.Find("CancelButton"));
+        Assert.False(SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(12));
+    }
+
+    // Job 11
+    [Fact]
+    public void WatchedAdGrantsAttackBoostTime()
+    {
+        GameHost host = TestGame.StartPlaying();
+        host.Execute("click AttackX2_WatchAd");
+        Assert.Equal(0, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
+        Assert.True(Visible("Waiting_Layer"));
+
+        host.Run(2);
+        Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, 297, 300);
+        Assert.False(Visible("Waiting_Layer"));
+        Assert.Equal(1, SaveData.GetInt("exwatchad", 0));
+    }
+
+    // Job 11
+    [Fact]
+    public void TutorialAttackPhaseGrantsWithoutAnAd()
+    {
+        GameHost host = TestGame.Start(() => SaveData.TUTORIAL_PHASE.VALUE = TutorialPhase.ATTACK_X2_ADS);
+        host.Execute("click ConfirmButton");
+        host.Execute("click AttackX2_WatchAd");
+
+        Assert.Equal(AdsManager.Instance.ads_double_attack_bonus_time, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
+        Assert.Equal(TutorialPhase.AUTO_MERGE, SaveData.TUTORIAL_PHASE.VALUE);
+        Assert.False(Visible("Waiting_Layer"));
+        Assert.Equal(0, SaveData.GetInt("exwatchad", 0));
+    }
+
+    // Job 12
+    [Fact]
+    public void BoostTimesCountDownAndExpire()
+    {
+        GameHost host = TestGame.StartPlaying(1, () =>
+        {
+            SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE = 8;
+            SaveData.ADS_DOUBLE_GAME_SPEED_TIME.VALUE = 8;
+        });
+        List<AdsManager.AdsType> glowing = new List<AdsManager.AdsType>();
+        Messenger<AdsManager.AdsType, bool>.AddListener(DLEvents.UI_ADS_TIME_OVER, (type, glow) => { if (glow) glowing.Add(type); });
+
+        Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, 3, 5);
+        Assert.True(SaveData.ADS_DOUBLE_ATTACK.VALUE);
+        Assert.True(SaveData.DOUBLE_GAME_SPEED_UNLOCKED.VALUE);
+        Assert.Equal(8, SaveData.ADS_DOUBLE_GAME_SPEED_TIME.VALUE);
+
+        host.Run(6);
+        Assert.Equal(0, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
+        Assert.False(SaveData.ADS_DOUBLE_ATTACK.VALUE);
+        Assert.Contains(AdsManager.AdsType.AttackX2, glowing);
+        Assert.DoesNotContain(AdsManager.AdsType.SpeedX2, glowing);
+    }
+
+    // Job 13
+    [Fact]
+    public void UfoComesFromLevelElevenAndTappingItOpensItsWindow()
+    {
+        GameHost host = TestGame.StartPlaying(GameSettings.UFO_SHOW_LEVEL);
+        FieldInfo next = typeof(AdsManager).GetField("nextUFOTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        next.SetValue(AdsManager.Instance, 10);
+        typeof(AdsManager).GetField("UFOAdTimer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AdsManager.Instance, 9);
+        host.Run(4);
+
+        Assert.NotNull(GameObject.Find(GameSettings.RES_UFO + "(Clone)"));
+        Assert.Null(host.Execute("tap ufo"));
+        Assert.True(Visible("UFOAd_Window"));
+        Assert.Null(GameObject.Find(GameSettings.RES_UFO + "(Clone)"));
+        Assert.Equal(1, SaveData.GetInt("exclickufo", 0));
+        Assert.True(AdsManager.Instance.FreeUFO);
+
+        uint gold = SaveData.GOLD.GetGold();
+        AdsManager.AdsType reward = AdsManager.Instance.CurrentUFOAdType;
+        host.Execute("click UFOAd_Free");
+        Assert.False(Visible("UFOAd_Window"));
+        host.Run(6);
+        if (reward == AdsManager.AdsType.Coin)
+            Assert.True(SaveData.GOLD.GetGold() > gold);
+        else
+            Assert.InRange((reward == AdsManager.AdsType.AttackX2 ? SaveData.ADS_DOUBLE_ATTACK_TIME : SaveData.ADS_DOUBLE_COIN_TIME).VALUE, 50, 60);
     }
 }

@@ -24,10 +24,11 @@ public static class TestGame
     /// <summary>A start on the given save file (a second start of the same player).</summary>
     public static GameHost Start(string prefs, Action prepare, float seconds)
     {
+        // The last game is torn down first: its OnDestroy calls set statics of their own.
+        EngineLoop.Reset();
         ResetStatics();
         if (prepare != null)
         {
-            EngineLoop.Reset();
             PlayerPrefs.FilePath = prefs;
             prepare();
             PlayerPrefs.Save();

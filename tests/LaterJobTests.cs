@@ -1,0 +1,472 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using brivario.plugin.toutiao;
+using DoozyUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+static class LaterJob
+{
+    public static string NewPrefs()
+    {
+        return Path.Combine(Path.GetTempPath(), "cube-test-" + Guid.NewGuid().ToString("N") + ".json");
+    }
+
+    public static bool Shown(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<UIElement>().Any(e => e.elementName == name && e.isVisible);
+    }
+
+    public static T Private<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    public static Cube Place(GameHost host, string cell, int level)
+    {
+        return GameManager.Instance.CubeManager.AddCube(level, true, CubeSetting.ColorType.yellow, host.Cell(cell));
+    }
+
+    public static void RunUntil(GameHost host, Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += GameHost.FrameTime)
+            host.Frame();
+    }
+}
+
+public class LaterJobSwitchTests
+{
+    [Fact]
+    public void AutoMergeSwitchOffersTheAdWhileLockedAndTurnsOnOnceUnlocked()
+    {
+        GameHost host = TestGame.StartPlaying();
+        host.Execute("click AutoMergeToggle");
+        Assert.True(LaterJob.Shown("AutoMergeAds_Window"));
+        Assert.False(GameObject.Find("AutoMergeToggle").GetComponent<Toggle>().isOn);
+        Assert.False(SaveData.AUTO_MERGE_SWITCH.VALUE);
+        UICaller.HIDE_AUTO_MERGE_ADS();
+
+        host.Execute("console 自动合并时间增加： +30");
+        host.Run(1.1f);
+        Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
+        host.Execute("click AutoMergeToggle");
+        Assert.False(SaveData.AUTO_MERGE_SWITCH.VALUE);
+        host.Execute("click AutoMergeToggle");
+        Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
+        Assert.False(LaterJob.Shown("AutoMergeAds_Window"));
+
+        host.Execute("click SpeedX2Toggle");
+        Assert.True(LaterJob.Shown("DoubleGameSpeedAds_Window"));
+        Assert.False(SaveData.DOUBLE_GAME_SPEED_SWITCH.VALUE);
+    }
+
+    [Fact]
+    public void PremiumDisablesTheAttackAndCoinAdButtons()
+    {
+        GameHost host = TestGame.StartPlaying();
+        Assert.True(GameObject.Find("AttackX2_WatchAd").GetComponent<Button>().interactable);
+        SaveData.IS_PREMIUM_USER.VALUE = true;
+        Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, true);
+        Assert.False(GameObject.Find("AttackX2_WatchAd").GetComponent<Button>().interactable);
+        Assert.False(GameObject.Find("CoinX2_WatchAd").GetComponent<Button>().interactable);
+        Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
+    }
+}
+
+public class LaterJobOfflineTests
+{
+    [Fact]
+    public void HourAwayShowsThePanelAndCloseDropsTheGold()
+    {
+        GameHost host = TestGame.StartPlaying(12, () =>
+            SaveData.CURRENT_TIME.VALUE = UnbiasedTime.Instance.Now().AddMinutes(-60).ToBinary());
+        Assert.True(LaterJob.Shown("OfflineEarnings_Panel"));
+        Assert.Equal(0f, Time.timeScale);
+        uint coins = GameSettings.GET_OFFLINE_EARNING_COIN(60, GameSettings.OfflineEarningType.Offline);
+        Assert.Equal(DLUtils.ConvertIntToString(coins, 2), GameObject.Find("CoinAmount").GetComponent<Text>().text);
+        uint gold = SaveData.GOLD.GetGold();
+
+        host.Execute("click Offline_Close");
+        Assert.False(LaterJob.Shown("OfflineEarnings_Panel"));
+        host.Run(8f);
+        Assert.Equal(gold + coins, SaveData.GOLD.GetGold());
+    }
+
+    [Fact]
+    public void FocusRegainedPaysOverOneMinuteAndAtMostFourHours()
+    {
+        GameHost host = TestGame.StartPlaying(12);
+        host.Execute("focus off");
+        host.Execute("focus on");
+        host.Run(0.2f);
+        Assert.False(LaterJob.Shown("OfflineEarnings_Panel"));
+        Assert.False(LaterJob.Shown("Waiting_Layer"));
+
+        host.Execute("focus off");
+        SaveData.CURRENT_TIME.VALUE = DateTime.FromBinary(SaveData.CURRENT_TIME.VALUE).AddMinutes(-300).ToBinary();
+        host.Execute("focus on");
+        host.Run(0.2f);
+        Assert.True(LaterJob.Shown("OfflineEarnings_Panel"));
+        Assert.Equal(DLUtils.ConvertIntToString(12 * 240 / 12, 2), GameObject.Find("CoinAmount").GetComponent<Text>().text);
+    }
+}
+
+public class LaterJobPremiumBonusTests
+{
+    [Fact]
+    public void PremiumUserGetsHundredGemsOncePerUtcDay()
+    {
+        string prefs = LaterJob.NewPrefs();
+        GameHost host = TestGame.Start(prefs, () =>
+        {
+            SaveData.TUTORIAL_PHASE.VALUE = 2000;
+            SaveData.IS_PREMIUM_USER.VALUE = true;
+        }, 4f);
+        Assert.Equal(100, SaveData.GEM.VALUE);
+        Assert.True(LaterJob.Shown("PremiumBonus_Window"));
+        Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, true);
+        Assert.Equal(100, SaveData.GEM.VALUE);
+        host.Execute("quit");
+
+        TestGame.Start(prefs, null, 4f);
+        Assert.Equal(100, SaveData.GEM.VALUE);
+        Assert.False(LaterJob.Shown("PremiumBonus_Window"));
+        Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, false);
+        Assert.False(LaterJob.Shown("PremiumBonus_Window"));
+    }
+}
+
+public class LaterJobConsoleTests
+{
+    [Fact]
+    public void CommandsChangeWhatTheyName()
+    {
+        GameHost host = TestGame.StartPlaying();
+        uint gold = SaveData.GOLD.GetGold();
+        Assert.StartsWith("Done", host.Execute("console 修改金币： +1000"));
+        Assert.Equal(gold + 1000, SaveData.GOLD.GetGold());
+        host.Execute("console 修改金币： -100000");
+        Assert.Equal(0u, SaveData.GOLD.GetGold());
+        host.Execute("console 修改紫宝石： +10");
+        Assert.Equal(10, SaveData.GEM.VALUE);
+        for (int i = 0; i < 3; i++)
+            host.Execute("console 双倍金币时间增加： +600");
+        Assert.Equal(1200, SaveData.ADS_DOUBLE_COIN_TIME.VALUE);
+        host.Execute("console 天气：下雪 true");
+        Assert.True(VideoEffectManager.Instance.snow.activeSelf);
+        host.Execute("console 开关阴影 false");
+        Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+        host.Execute("console 显示地图 false");
+        Assert.False(GameObject.Find("/map").GetComponent<MeshRenderer>().enabled);
+        host.Execute("console 速度调节器： true");
+        Assert.True(GameObject.Find("SpeedSlider") != null);
+        host.Execute("console 添加未翻开的卡片： 2");
+        Assert.Equal(2, GameManager.Instance.Card3DContainer.childCount);
+        Assert.StartsWith("Error", host.Execute("console 修改金币： lots"));
+        host.Execute("console 清除游戏存档： true");
+        Assert.False(PlayerPrefs.HasKey("TUTORIAL_PHASE"));
+    }
+}
+
+public class LaterJobLevelReloadTests
+{
+    [Fact]
+    public void LevelCommandRebuildsTheBoardFromTheSave()
+    {
+        GameHost host = TestGame.StartPlaying();
+        LaterJob.Place(host, "m2", 3);
+        LaterJob.Place(host, "t0", 2);
+        CubeContainer oldCell = host.MergeCell(2);
+
+        host.Execute("console 修改关卡号： -5-");
+        Assert.True(LaterJob.Shown("SceneLoader_Panel"));
+        host.Run(3f);
+        Assert.Equal(5, SaveData.MISSION_LEVEL.VALUE);
+        Assert.False(oldCell);
+        Assert.False(LaterJob.Shown("SceneLoader_Panel"));
+        Assert.Equal(3, host.MergeCell(2).Cube.CubeLevel);
+        Assert.Equal(2, host.TurretCell(0).Cube.CubeLevel);
+        Assert.Equal(2, GameManager.Instance.CubeManager.cubeList.Count);
+        Assert.Single(GameObject.FindGameObjectsWithTag(GameSettings.TAG_CONTAINER_ON_MERGE));
+    }
+}
+
+public class LaterJobPasswordTests
+{
+    [Fact]
+    public void EmptyWrongAndRightPassword()
+    {
+        GameHost host = TestGame.StartPlaying();
+        PasswordConfirmTip tip = GameObject.Find("MasterCanvas").transform.Find("PasswordTip").GetComponent<PasswordConfirmTip>();
+        int confirmed = 0;
+        tip.Initializ("1234", () => confirmed++);
+        Text text = GameObject.Find("Password_Tip").GetComponent<Text>();
+
+        host.Execute("click Password_Confirm");
+        Assert.Equal("Password is required.", text.text);
+        host.Execute("type Password_Input 12");
+        host.Execute("click Password_Confirm");
+        Assert.Equal("Password is wrong.", text.text);
+        Assert.Equal(0, confirmed);
+        host.Execute("type Password_Input 1234");
+        host.Execute("click Password_Confirm");
+        Assert.Equal(1, confirmed);
+        Assert.False(tip.gameObject.activeSelf);
+        Assert.Equal("", text.text);
+    }
+}
+
+public class LaterJobPauseTests
+{
+    [Fact]
+    public void WindowsPauseNestedAndRestoreTheSpeed()
+    {
+        GameHost host = TestGame.StartPlaying();
+        var panels = new List<string>();
+        Messenger<string, GameObject>.AddListener("panel-opened", (name, go) => panels.Add("opened " + name));
+        Messenger<string, GameObject>.AddListener("panel-closed", (name, go) => panels.Add("closed " + name));
+        var blur = Camera.main.GetComponent<LeTai.Asset.TranslucentImage.TranslucentImageSource>();
+        float speed = Time.timeScale;
+
+        host.Execute("click ShopButton");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(blur.enabled);
+        host.Execute("click CardsButton");
+        UIManager.HideUiElement("Cards_Window", "Popup");
+        Assert.Equal(0f, Time.timeScale);
+        host.Run(0.1f);
+        Assert.True(GameObject.Find("BuyCubeButton") != null);
+        host.Execute("click Shop_Close");
+        Assert.Equal(speed, Time.timeScale);
+        Assert.False(blur.enabled);
+        Assert.Equal(new[] { "opened Shop_Window", "opened Cards_Window", "closed Cards_Window", "closed Shop_Window" }, panels);
+    }
+
+    [Fact]
+    public void WindowWithHideBuyCubeButtonHidesItWhileOpen()
+    {
+        GameHost host = TestGame.StartPlaying();
+        UIElement shop = UIManager.GetUiElements("Shop_Window", "Popup")[0];
+        typeof(PauseGameWhenOpenWindow).GetField("hideBuyCubeButton", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(shop.GetComponent<PauseGameWhenOpenWindow>(), true);
+        host.Execute("click ShopButton");
+        host.Run(0.1f);
+        Assert.Null(GameObject.Find("BuyCubeButton"));
+        host.Execute("click Shop_Close");
+        Assert.NotNull(GameObject.Find("BuyCubeButton"));
+    }
+}
+
+public class LaterJobSaveTests
+{
+    [Fact]
+    public void ValuesSurviveARestart()
+    {
+        string prefs = LaterJob.NewPrefs();
+        GameHost host = TestGame.Start(prefs, () => SaveData.TUTORIAL_PHASE.VALUE = 2000, 4f);
+        host.Execute("console 修改金币： +500");
+        host.Execute("console 修改紫宝石： +7");
+        host.Execute("console 双倍攻击时间增加： +300");
+        host.Execute("click BuyCubeButton");
+        host.Run(1f);
+        int cell = Enumerable.Range(0, 4).Single(i => host.MergeCell(i).Cube != null);
+        uint gold = SaveData.GOLD.GetGold();
+        SaveData.SAVE_ALL_TO_PLAYER_PREFS();
+        Assert.Contains("\"HAS_SAVE_DATA\":1", File.ReadAllText(prefs));
+        host.Execute("quit");
+
+        TestGame.Start(prefs, null, 4f);
+        Assert.Equal(gold, SaveData.GOLD.GetGold());
+        Assert.Equal(7, SaveData.GEM.VALUE);
+        Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, 290, 299);
+        Assert.True(SaveData.HAS_SAVE_DATA.VALUE);
+        Assert.Equal(1, host.MergeCell(cell).Cube.CubeLevel);
+        Assert.Equal(2000, SaveData.TUTORIAL_PHASE.VALUE);
+    }
+}
+
+public class LaterJobTutorialTests
+{
+    [Fact]
+    public void NewPlayerPhasesAdvanceByTheUsersActions()
+    {
+        GameHost host = TestGame.Start();
+        Assert.Equal(TutorialPhase.BUY_CUBES, SaveData.TUTORIAL_PHASE.VALUE);
+        Assert.True(LaterJob.Shown("Tip_Window"));
+        Assert.Equal(0f, Time.timeScale);
+        host.Execute("click ConfirmButton");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(GameManager.Instance.MissionManager.enemyList);
+
+        host.Execute("click BuyCubeButton");
+        host.Execute("click BuyCubeButton");
+        host.Run(1.5f);
+        Assert.Equal(TutorialPhase.MERGE_CUBES, SaveData.TUTORIAL_PHASE.VALUE);
+        host.Execute("click ConfirmButton");
+
+        int[] full = Enumerable.Range(0, 4).Where(i => host.MergeCell(i).Cube != null).ToArray();
+        host.Execute("drag m" + full[0] + " m" + full[1]);
+        Assert.Equal(2, host.MergeCell(full[1]).Cube.CubeLevel);
+        Assert.Equal(TutorialPhase.SETTLE_TURRET, SaveData.TUTORIAL_PHASE.VALUE);
+        host.Execute("click ConfirmButton");
+
+        host.Execute("drag m" + full[1] + " t0");
+        Assert.NotNull(host.TurretCell(0).Cube);
+        Assert.Equal(TutorialPhase.BUY_CUBES_2, SaveData.TUTORIAL_PHASE.VALUE);
+        host.Execute("click ConfirmButton");
+        host.Run(3f);
+        Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
+    }
+}
+
+public class LaterJobAchievementTests
+{
+    [Fact]
+    public void MergeCountReachesTheTargetAndAccomplishes()
+    {
+        GameHost host = TestGame.StartPlaying(1, () => SaveData.SetInt("excount_cube_merges", 48));
+        brivario.achievement.Achievement merges = AchievementController.Instance.Achievements.Single(a => a.acDef.eventName == "mergecube");
+        Assert.Equal(50, merges.GetMaxProgress());
+        LaterJob.Place(host, "m0", 1);
+        LaterJob.Place(host, "m1", 1);
+        host.Execute("drag m0 m1");
+        Assert.Equal(49, merges.progressNum);
+        Assert.False(merges.accomplished);
+
+        LaterJob.Place(host, "m0", 2);
+        host.Execute("drag m0 m1");
+        Assert.Equal(50, merges.progressNum);
+        Assert.True(merges.accomplished);
+        Assert.Equal(2, SaveData.GetInt("exach_state_" + merges.acDef.id));
+    }
+}
+
+public class LaterJobAdBridgeTests
+{
+    [Fact]
+    public void LoadHasShowAndEventsReachTheListener()
+    {
+        GameHost host = TestGame.StartPlaying();
+        // TestGame's reset runs before the last game is destroyed, which marks the controller destroyed.
+        typeof(TTAdController).GetField("_destroyed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        TTAdController tt = TTAdController.Instance;
+        var events = new List<TTAdEvent>();
+        tt.RegisterListener(e => events.Add(e));
+
+        tt.LoadAd(TTAdController.AD_TYPE_REWARD, new TTArgAdSlot { codeId = "slot-7" }, "t7");
+        Assert.True(tt.HasAd(TTAdController.AD_TYPE_REWARD));
+        tt.ShowAd(TTAdController.AD_TYPE_REWARD, "user-7", null);
+        Assert.False(tt.HasAd(TTAdController.AD_TYPE_REWARD));
+        host.Run(1.2f);
+
+        Assert.Equal(new[] { "onRewardVideoAdLoad", "onVideoComplete", "onAdClose" }, events.Take(3).Select(e => e.funcName));
+        Assert.Equal("RewardVideoAdListener", events[0].listener);
+        Assert.Equal("slot-7", events[0].adCodeId);
+        Assert.Equal("t7", events[1].adTag);
+        Assert.Equal("user-7", events[1].usrData);
+        Assert.Equal("RewardAdInteractionListener", events[2].listener);
+    }
+
+    [Theory]
+    [InlineData(null, false)]
+    [InlineData("", false)]
+    [InlineData("{\"status\":404}", false)]
+    [InlineData("{\"status\":200,\"errCode\":3}", true)]
+    public void BridgeResultParsing(string json, bool isTrue)
+    {
+        BridgeResult result = BridgeResult.FromJson(json);
+        Assert.Equal(isTrue, result != null && result.status == BridgeResult.RESULT_TRUE);
+        Assert.Equal(json == null || json == "", result == null);
+    }
+}
+
+public class LaterJobAnalyticsTests
+{
+    [Fact]
+    public void LevelsAndAdClicksAreLogged()
+    {
+        List<string> log = TestGame.CaptureLog();
+        GameHost host = TestGame.StartPlaying();
+        Assert.Contains("Umeng.Analytics.StartWithAppKeyAndChannelId(YOUR_UMENG_APP_KEY, tap)", log);
+        Assert.Contains("Umeng.GA.StartLevel(Level_1)", log);
+        LaterJob.RunUntil(host, () => log.Contains("Umeng.GA.FailLevel(Level_1)"), 30f);
+        Assert.Contains("Umeng.GA.FailLevel(Level_1)", log);
+
+        LaterJob.Place(host, "t0", 4);
+        LaterJob.RunUntil(host, () => log.Contains("Umeng.GA.FinishLevel(Level_1)"), 60f);
+        Assert.Contains("Umeng.GA.FinishLevel(Level_1)", log);
+        LaterJob.RunUntil(host, () => log.Contains("Umeng.GA.SetUserLevel(2)"), 10f);
+        Assert.Contains("Umeng.GA.SetUserLevel(2)", log);
+
+        host.Execute("click AttackX2_WatchAd");
+        Assert.Contains("Umeng.Analytics.Event(ads_click, AttackX2)", log);
+    }
+}
+
+public class LaterJobSmallComponentTests
+{
+    [Fact]
+    public void StartUpComponents()
+    {
+        GameHost host = TestGame.StartPlaying(1, () => SaveData.AUDIO_STATE.VALUE = 2);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.False(Camera.main.GetComponent<AmplifyColorEffect>().enabled);
+        Assert.Null(GameObject.Find("DonkeyFacePreview"));
+        Assert.Equal(I2.Loc.LocalizationManager.GetTermTranslation("MissionCompleted"), GameObject.Find("SuperText").GetComponent<SuperTextMesh>().text);
+        RectTransform note = (RectTransform)GameObject.Find("Notification").transform;
+        Assert.Equal(Vector2.zero, note.offsetMin);
+        Assert.Equal(Vector2.zero, note.offsetMax);
+
+        TestGame.StartPlaying();
+        Assert.Equal(1f, AudioListener.volume);
+    }
+
+    [Fact]
+    public void FpsEffectsAndLifeBars()
+    {
+        GameHost host = TestGame.StartPlaying();
+        Application.targetFrameRate = -1;
+        host.Execute("console FPS开关： true");
+        Assert.True(GameObject.FindGameObjectWithTag("UICamera").GetComponent<ShowFPS_OnGUI>().enabled);
+        host.Execute("console 特效：传送门 true");
+        host.Execute("console 特效：闪电 true");
+        Light flash = GameObject.Find("Flash").GetComponent<Light>();
+        float intensity = flash.intensity;
+        host.Run(0.1f);
+        Assert.InRange(flash.intensity, 0.01f, intensity * 0.6f);
+        host.Run(0.2f);
+        Assert.Null(GameObject.Find("Flash"));
+
+        host.Run(1.75f);
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.InRange(LaterJob.Private<float>(GameObject.FindGameObjectWithTag("UICamera").GetComponent<ShowFPS_OnGUI>(), "m_FPS"), 59f, 61f);
+        Assert.InRange(VideoEffectManager.Instance.portal.transform.eulerAngles.y, 180f, 200f);
+
+        EnemyLifeBar bar = UnityEngine.Object.FindObjectsOfType<EnemyLifeBar>().First(b => b.followObject != null);
+        float x = bar.transform.localPosition.x, enemyX = bar.followObject.transform.position.x;
+        host.Run(1f);
+        Assert.Equal(Math.Sign(bar.followObject.transform.position.x - enemyX), Math.Sign(bar.transform.localPosition.x - x));
+        Assert.NotEqual(x, bar.transform.localPosition.x);
+    }
+}
+
+public class LaterJobRemoteSettingsTests
+{
+    [Fact]
+    public void FailedUpdateSchedulesTheNextInSixtySeconds()
+    {
+        GameHost host = TestGame.StartPlaying();
+        List<string> log = TestGame.CaptureLog();
+        RemoteSettings.ForceUpdate();
+        Assert.Equal(new[] { "DLAC +++++ RemoteSettings Was Updated From Server: False",
+            "DLAC +++++ RemoteSettings Updated, Next Update Interval: 60 Seconds." }, log);
+        host.Run(59.5f);
+        Assert.Equal(2, log.Count(l => l.StartsWith("DLAC +++++ RemoteSettings")));
+        host.Run(1f);
+        Assert.Equal(4, log.Count(l => l.StartsWith("DLAC +++++ RemoteSettings")));
+    }
+}
