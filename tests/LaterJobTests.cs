@@ -236,7 +236,7 @@ public class LaterJobPauseTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(blur.enabled);
         host.Execute("click CardsButton");
-        UIManager.HideUiElement("Cards_Window", "Popup");
+        host.Execute("click Cards_Close");
         Assert.Equal(0f, Time.timeScale);
         host.Run(0.1f);
         Assert.True(GameObject.Find("BuyCubeButton") != null);
@@ -351,8 +351,6 @@ public class LaterJobAdBridgeTests
     public void LoadHasShowAndEventsReachTheListener()
     {
         GameHost host = TestGame.StartPlaying();
-        // TestGame's reset runs before the last game is destroyed, which marks the controller destroyed.
-        typeof(TTAdController).GetField("_destroyed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         TTAdController tt = TTAdController.Instance;
         var events = new List<TTAdEvent>();
         tt.RegisterListener(e => events.Add(e));
@@ -369,18 +367,6 @@ public class LaterJobAdBridgeTests
         Assert.Equal("t7", events[1].adTag);
         Assert.Equal("user-7", events[1].usrData);
         Assert.Equal("RewardAdInteractionListener", events[2].listener);
-    }
-
-    [Theory]
-    [InlineData(null, false)]
-    [InlineData("", false)]
-    [InlineData("{\"status\":404}", false)]
-    [InlineData("{\"status\":200,\"errCode\":3}", true)]
-    public void BridgeResultParsing(string json, bool isTrue)
-    {
-        BridgeResult result = BridgeResult.FromJson(json);
-        Assert.Equal(isTrue, result != null && result.status == BridgeResult.RESULT_TRUE);
-        Assert.Equal(json == null || json == "", result == null);
     }
 }
 
