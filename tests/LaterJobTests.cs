@@ -80,7 +80,7 @@ public class LaterJobSwitchTests
 public class LaterJobOfflineTests
 {
     [Fact]
-    public void HourAwayShowsThePanelAndCloseDropsTheGold()
+    public void HourAwayShowsThePanelAdDoublesAndCloseDropsTheGold()
     {
         GameHost host = TestGame.StartPlaying(12, () =>
             SaveData.CURRENT_TIME.VALUE = UnbiasedTime.Instance.Now().AddMinutes(-60).ToBinary());
@@ -90,10 +90,13 @@ public class LaterJobOfflineTests
         Assert.Equal(DLUtils.ConvertIntToString(coins, 2), GameObject.Find("CoinAmount").GetComponent<Text>().text);
         uint gold = SaveData.GOLD.GetGold();
 
+        host.Execute("click DoubleOffline_WatchAd");
+        host.Run(2f);
+        Assert.False(GameObject.Find("DoubleOffline_WatchAd").GetComponent<Button>().interactable);
         host.Execute("click Offline_Close");
         Assert.False(LaterJob.Shown("OfflineEarnings_Panel"));
         host.Run(8f);
-        Assert.Equal(gold + coins, SaveData.GOLD.GetGold());
+        Assert.Equal(gold + 2 * coins, SaveData.GOLD.GetGold());
     }
 
     [Fact]
