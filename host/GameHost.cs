@@ -20,6 +20,7 @@ public class GameHost
 
     static Action<string> gameEventHandler;
     int pendingLevel = -1;
+    bool levelLoaded;
 
     /// <summary>Starts the game as a player start would: the boot scene with an existing save file.</summary>
     public GameHost(string prefsPath)
@@ -54,6 +55,11 @@ public class GameHost
             pendingLevel = -1;
             LevelScene.Load(level);
             GameManager.Instance.OnSceneLoadCompleted();
+            // The boot scene's loading panel closes once the first level has arrived; a reload's
+            // panel is closed by the game itself.
+            if (!levelLoaded)
+                UIManager.HideUiElement("SceneLoader_Panel", "MainUI");
+            levelLoaded = true;
         }
     }
 

@@ -21,8 +21,16 @@ static class Program
         while ((line = input.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
-            string output = host.Execute(line);
-            if (output != null) Console.WriteLine(output);
+            try
+            {
+                string output = host.Execute(line);
+                if (output != null) Console.WriteLine(output);
+            }
+            catch (Exception e)
+            {
+                // A command the game cannot take yet (e.g. a drag before the board exists).
+                Console.WriteLine("error: " + e.Message);
+            }
             if (line.Trim() == "quit") return 0;
         }
         host.Execute("quit");

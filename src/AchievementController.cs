@@ -19,7 +19,7 @@ public class AchievementController : DLSingleton<AchievementController>
     /// <summary>
     /// The rows, beside the game assembly.
     /// </summary>
-    public string dataPath = "Data/Achievements.json";
+    const string DATA_PATH = "Data/Achievements.json";
 
     List<Achievement> achievements = new List<Achievement>();
     bool listening = false;
@@ -31,7 +31,7 @@ public class AchievementController : DLSingleton<AchievementController>
     /// </summary>
     public void InitAchievements()
     {
-        string path = Path.Combine(Path.GetDirectoryName(typeof(AchievementController).Assembly.Location), dataPath);
+        string path = Path.Combine(Path.GetDirectoryName(typeof(AchievementController).Assembly.Location), DATA_PATH);
         AchievementTable table = JsonUtility.FromJson<AchievementTable>(File.ReadAllText(path));
 
         achievements = new List<Achievement>();

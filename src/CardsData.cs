@@ -66,12 +66,25 @@ public class CardsData : ScriptableObject
             get { return gemPrice * Amount; }
         }
 
+        int gemAmount, gemAmountRolledFor;
+
         /// <summary>
-        /// Gems a Gem card gives for its amount.
+        /// Gems a Gem card gives for its amount, rolled by GameSettings.GET_GEM_COUNT_FROM_GEM_CARD
+        /// once for each amount, so the card shows what it gives.
         /// </summary>
         public int GemAmount
         {
-            get { return type == CardType.Gem ? effectValue * Amount : 0; }
+            get
+            {
+                if (type != CardType.Gem)
+                    return 0;
+                if (gemAmountRolledFor != Amount)
+                {
+                    gemAmount = GameSettings.GET_GEM_COUNT_FROM_GEM_CARD(quality, Amount);
+                    gemAmountRolledFor = Amount;
+                }
+                return gemAmount;
+            }
         }
     }
 

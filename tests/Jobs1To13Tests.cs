@@ -64,7 +64,7 @@ public class JobTests1
         Assert.Equal(1, cubes.CountUnlockedTurretCell());
         Assert.Equal(CubeSetting.ColorType.red, host.MergeCell(2).Cube.ColorType);
         Assert.Equal(3, host.MergeCell(2).Cube.CubeLevel);
-        Assert.Equal(100, UnityEngine.Object.FindObjectOfType<SceneLoader>().bar.valueCurrent);
+        Assert.Equal(100, UIManager.GetUiElements("SceneLoader_Panel", "MainUI")[0].GetComponentInChildren<SceneLoader>(true).bar.valueCurrent);
         Assert.Equal(5.55f, Camera.main.fieldOfView, 2);
         Assert.Contains("[DoozyUI] PlayMusic " + GameSettings.MUSIC_STRING, log);
         Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);

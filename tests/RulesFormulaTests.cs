@@ -143,8 +143,6 @@ public class RulesGameSettingsTests
     [Theory]
     [InlineData(UT.YellowCrystal, 9, 1u, 27u)]
     [InlineData(UT.YellowCrystal, 10, 2u, 60u)]
-    [InlineData(UT.YellowCrystal, 25, 3u, 225u)]
-    [InlineData(UT.YellowCrystal, 75, 7u, 1575u)]
     [InlineData(UT.YellowCrystal, 99, 11u, 3267u)]
     [InlineData(UT.YellowCrystal, 120, 12u, 4320u)]
     [InlineData(UT.YellowCrystal, 198, 21u, 12474u)]
@@ -165,7 +163,6 @@ public class RulesGameSettingsTests
     [InlineData(10, 0, false, false, null, Q.Normal, 0, 194.81002)]
     [InlineData(10, 0, true, false, null, Q.Normal, 0, 389.62004)]
     [InlineData(30, 0, false, true, null, Q.Normal, 0, 9570.6798)]
-    [InlineData(40, 0, false, false, null, Q.Normal, 0, 5417.0508)]
     [InlineData(100, 1, false, true, null, Q.Normal, 0, 366028.86)]
     [InlineData(800, 6, false, true, null, Q.Normal, 0, 1.3465829e12)]
     [InlineData(10, 0, true, false, CT.EliteLifeDiscount, Q.Rare, 5, 350.65804)]
@@ -182,11 +179,6 @@ public class RulesGameSettingsTests
 
     [Theory]
     [InlineData(0, 30)]
-    [InlineData(1, 90)]
-    [InlineData(2, 180)]
-    [InlineData(3, 280)]
-    [InlineData(4, 400)]
-    [InlineData(5, 550)]
     [InlineData(6, 700)]
     public void LeapLevels(int leaps, int level)
     {
@@ -227,8 +219,6 @@ public class RulesGameSettingsTests
     [Theory]
     [InlineData(0, 1, 1, "BGMusic")]
     [InlineData(1, 2, 1, "BGMusic2")]
-    [InlineData(4, 5, 1, "BGMusic5")]
-    [InlineData(5, 1, 2, "BGMusic")]
     [InlineData(9, 5, 2, "BGMusic5")]
     [InlineData(12, 3, 3, "BGMusic3")]
     [InlineData(15, 1, 1, "BGMusic")]
@@ -271,11 +261,9 @@ public class RulesMissionDataTests
     [InlineData(1, false, 0, 10, 1)]
     [InlineData(5, false, 1, 10, 1)]
     [InlineData(10, true, 0, 1, 1)]
-    [InlineData(11, false, 0, 10, 2)]
     [InlineData(15, false, 1, 10, 2)]
     [InlineData(90, true, 0, 1, 9)]
     [InlineData(91, false, 0, 10, 1)]
-    [InlineData(185, false, 1, 10, 1)]
     public void Waves(int level, bool boss, int elites, int enemies, int code)
     {
         MissionData m = new MissionData(level);

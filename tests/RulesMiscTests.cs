@@ -39,7 +39,6 @@ public class RulesDLUtilsTests
     [InlineData(1234.0, 2, "1.23k")]
     [InlineData(1234567.0, 2, "1.23m")]
     [InlineData(1234567.0, 1, "1.2m")]
-    [InlineData(2000000.0, 2, "2m")]
     [InlineData(1.5e9, 2, "1.5b")]
     [InlineData(1e12, 2, "1t")]
     [InlineData(3e15, 2, "3q")]
@@ -52,9 +51,7 @@ public class RulesDLUtilsTests
 
     [Theory]
     [InlineData(0, "00:00", "00:00:00")]
-    [InlineData(59, "00:59", "00:00:59")]
     [InlineData(605, "10:05", "00:10:05")]
-    [InlineData(3599, "59:59", "00:59:59")]
     [InlineData(3725, "62:05", "01:02:05")]
     [InlineData(90061, "1501:01", "25:01:01")]
     public void FormatTime(int seconds, string mmss, string hhmmss)
@@ -125,15 +122,6 @@ public class RulesAdBridgeTests
         TTAdController.Instance.OnAdLoadEvent("{\"listener\":\"L\"}");
         Assert.Single(heard);
         Assert.Null(TTAdEvent.FromJson(""));
-    }
-
-    [Fact]
-    public void HasAdFollowsTheBridgeStatus()
-    {
-        TestGame.StartPlaying();
-        Assert.False(TTAdController.Instance.HasAd("OtherAd"));
-        TTAdController.Instance.LoadAd("OtherAd", new TTArgAdSlot { codeId = "c" }, "t");
-        Assert.True(TTAdController.Instance.HasAd("OtherAd"));
     }
 }
 

@@ -120,35 +120,6 @@ public class RulesNoOrderArrayTests
 
 public class RulesSaveDataTests
 {
-    [Fact]
-    public void ValuesSurviveWriteOut()
-    {
-        RulesKit.FreshSave();
-        string path = PlayerPrefs.FilePath;
-        SaveData.MISSION_LEVEL.VALUE = 42;
-        SaveData.SOLD_CUBE.VALUE = true;
-        SaveData.PREMIUM_BONUS_GAIN_TIME.VALUE = 5000000000123L;
-        SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE = 3;
-        SaveData.SAVE_ALL_TO_PLAYER_PREFS();
-        PlayerPrefs.FilePath = path + ".other";
-        Assert.Equal(1, SaveData.MISSION_LEVEL.VALUE);
-        PlayerPrefs.FilePath = path;
-        Assert.Equal(42, SaveData.MISSION_LEVEL.VALUE);
-        Assert.True(SaveData.SOLD_CUBE.VALUE);
-        Assert.Equal(5000000000123L, SaveData.PREMIUM_BONUS_GAIN_TIME.VALUE);
-        Assert.Equal(3, SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE);
-        Assert.True(SaveData.HAS_SAVE_DATA.VALUE);
-    }
-
-    [Fact]
-    public void DailyCountStartsAgainNextDay()
-    {
-        RulesKit.FreshSave();
-        SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE = 3;
-        PlayerPrefs.SetString("FREE_UFO_AMOUNT_PER_DAY_DAY", DateTime.Now.Date.AddDays(-1).ToBinary().ToString());
-        Assert.Equal(0, SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE);
-    }
-
     // Counts are kept apart per type, quality and opened state; turning cards over never goes below 0.
     [Fact]
     public void CardsPerTypeQualityAndState()

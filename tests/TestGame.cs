@@ -73,7 +73,11 @@ public static class TestGame
     public static List<string> CaptureLog()
     {
         List<string> log = new List<string>();
-        Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
+        Application.logMessageReceived -= capture;
+        capture = (condition, stack, type) => log.Add(condition);
+        Application.logMessageReceived += capture;
         return log;
     }
+
+    static Application.LogCallback capture;
 }
