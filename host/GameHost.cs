@@ -182,6 +182,8 @@ public class GameHost
                 EngineLoop.Focus(words[1] == "on");
                 Frame();
                 return null;
+            case "send":
+                return Send(words[1], words.Length > 2 ? words[2] : null);
             case "state":
                 return State();
             case "quit":
@@ -190,6 +192,28 @@ public class GameHost
                 return "saved";
             default:
                 return "unknown command: " + words[0];
+        }
+    }
+
+    /// <summary>
+    /// The messages whose senders lie outside the game's code: the upgrade panel, the card shop's
+    /// refresh and the purchase of premium.
+    /// </summary>
+    static string Send(string message, string argument)
+    {
+        switch (message)
+        {
+            case "UI_UPGRADES":
+                Messenger<UpgradeData.UpgradeDataType>.Broadcast(DLEvents.UI_UPGRADES, (UpgradeData.UpgradeDataType)Enum.Parse(typeof(UpgradeData.UpgradeDataType), argument));
+                return null;
+            case "UI_FLUSH_CARD_SHOP":
+                Messenger.Broadcast(DLEvents.UI_FLUSH_CARD_SHOP);
+                return null;
+            case "UI_PREMIUM_USER":
+                Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, bool.Parse(argument));
+                return null;
+            default:
+                return "unknown message: " + message;
         }
     }
 
