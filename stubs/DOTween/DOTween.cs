@@ -85,12 +85,6 @@ namespace DG.Tweening
             return TweenManager.Add(t);
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-        {
-            float start = 0;
-            return Create(duration, () => start = getter(), e => setter(start + (endValue - start) * e));
-        }
-
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
             int start = 0;

@@ -14,70 +14,9 @@ namespace DG.Tweening
             return t;
         }
 
-        static float Lerp(float a, float b, float e)
-        {
-            return a + (b - a) * e;
-        }
-
-        static Vector3 Lerp(Vector3 a, Vector3 b, float e)
-        {
-            return new Vector3(a.x + (b.x - a.x) * e, a.y + (b.y - a.y) * e, a.z + (b.z - a.z) * e);
-        }
-
-        static Vector2 Lerp(Vector2 a, Vector2 b, float e)
-        {
-            return new Vector2(a.x + (b.x - a.x) * e, a.y + (b.y - a.y) * e);
-        }
-
-        static Color Lerp(Color a, Color b, float e)
-        {
-            return new Color(a.r + (b.r - a.r) * e, a.g + (b.g - a.g) * e, a.b + (b.b - a.b) * e, a.a + (b.a - a.a) * e);
-        }
-
-        // Shortest-path spherical interpolation that also extrapolates for overshooting eases.
-        static Quaternion Slerp(Quaternion a, Quaternion b, float e)
-        {
-            if (e == 1f) return b;
-            float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-            float sign = 1f;
-            if (dot < 0)
-            {
-                sign = -1f;
-                dot = -dot;
-            }
-            float k0 = 1f - e;
-            float k1 = e;
-            if (dot < 0.9995f)
-            {
-                float theta = System.MathF.Acos(dot);
-                float sin = System.MathF.Sin(theta);
-                k0 = System.MathF.Sin((1f - e) * theta) / sin;
-                k1 = System.MathF.Sin(e * theta) / sin;
-            }
-            k1 *= sign;
-            float x = a.x * k0 + b.x * k1, y = a.y * k0 + b.y * k1, z = a.z * k0 + b.z * k1, w = a.w * k0 + b.w * k1;
-            float len = System.MathF.Sqrt(x * x + y * y + z * z + w * w);
-            return new Quaternion(x / len, y / len, z / len, w / len);
-        }
-
-        static float Snap(float v, bool snapping)
-        {
-            return snapping ? System.MathF.Round(v) : v;
-        }
-
-        static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            return snapping ? new Vector3(System.MathF.Round(v.x), System.MathF.Round(v.y), System.MathF.Round(v.z)) : v;
-        }
-
-        static Vector2 Snap(Vector2 v, bool snapping)
-        {
-            return snapping ? new Vector2(System.MathF.Round(v.x), System.MathF.Round(v.y)) : v;
-        }
-
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return ToValue(target, duration, () => target.localScale, x => target.localScale = x, endValue, Lerp);
+            return ToValue(target, duration, () => target.localScale, x => target.localScale = x, endValue, Vector3.LerpUnclamped);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -92,12 +31,12 @@ namespace DG.Tweening
                 Vector3 s = target.localScale;
                 s.y = y;
                 target.localScale = s;
-            }, endValue, Lerp);
+            }, endValue, Mathf.LerpUnclamped);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return ToValue(target, duration, () => target.position, x => target.position = Snap(x, snapping), endValue, Lerp);
+            return ToValue(target, duration, () => target.position, x => target.position = x, endValue, Vector3.LerpUnclamped);
         }
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
@@ -105,14 +44,14 @@ namespace DG.Tweening
             return ToValue(target, duration, () => target.position.x, x =>
             {
                 Vector3 p = target.position;
-                p.x = Snap(x, snapping);
+                p.x = x;
                 target.position = p;
-            }, endValue, Lerp);
+            }, endValue, Mathf.LerpUnclamped);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
-            return ToValue(target, duration, () => target.localPosition, x => target.localPosition = Snap(x, snapping), endValue, Lerp);
+            return ToValue(target, duration, () => target.localPosition, x => target.localPosition = x, endValue, Vector3.LerpUnclamped);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
@@ -120,15 +59,15 @@ namespace DG.Tweening
             return ToValue(target, duration, () => target.localPosition.y, y =>
             {
                 Vector3 p = target.localPosition;
-                p.y = Snap(y, snapping);
+                p.y = y;
                 target.localPosition = p;
-            }, endValue, Lerp);
+            }, endValue, Mathf.LerpUnclamped);
         }
 
         // RotateMode.Fast: the shortest way from the current local rotation to the one of endValue.
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return ToValue(target, duration, () => target.localRotation, x => target.localRotation = x, Quaternion.Euler(endValue), Slerp);
+            return ToValue(target, duration, () => target.localRotation, x => target.localRotation = x, Quaternion.Euler(endValue), (a, b, e) => e == 1f ? b : Quaternion.SlerpUnclamped(a, b, e));
         }
 
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
@@ -148,17 +87,17 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
-            return ToValue(target, duration, () => target.anchoredPosition, x => target.anchoredPosition = Snap(x, snapping), endValue, Lerp);
+            return ToValue(target, duration, () => target.anchoredPosition, x => target.anchoredPosition = x, endValue, Vector2.LerpUnclamped);
         }
 
         public static Tweener DOColor(this Light target, Color endValue, float duration)
         {
-            return ToValue(target, duration, () => target.color, x => target.color = x, endValue, Lerp);
+            return ToValue(target, duration, () => target.color, x => target.color = x, endValue, Color.LerpUnclamped);
         }
 
         public static Tweener DOFieldOfView(this Camera target, float endValue, float duration)
         {
-            return ToValue(target, duration, () => target.fieldOfView, x => target.fieldOfView = x, endValue, Lerp);
+            return ToValue(target, duration, () => target.fieldOfView, x => target.fieldOfView = x, endValue, Mathf.LerpUnclamped);
         }
 
         // Jumps between random points around the start local position (the angle turns about half
@@ -185,7 +124,7 @@ namespace DG.Tweening
             {
                 float p = e * count;
                 int i = System.Math.Min((int)p, count - 1);
-                Vector3 offset = Lerp(points[i], points[i + 1], p - i);
+                Vector3 offset = Vector3.LerpUnclamped(points[i], points[i + 1], p - i);
                 tr.localPosition = new Vector3(start.x + offset.x, start.y + offset.y, start.z + offset.z);
             });
             t.target = target;
@@ -195,7 +134,7 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return ToValue(target, duration, () => target.alpha, x => target.alpha = x, endValue, Lerp);
+            return ToValue(target, duration, () => target.alpha, x => target.alpha = x, endValue, Mathf.LerpUnclamped);
         }
 
         // Kills the tweens started on this component (by the shortcuts above); complete first if asked.

@@ -148,7 +148,6 @@ namespace DoozyUI
     {
         static readonly List<UICanvas> s_All = new List<UICanvas>();
 
-        public string canvasName = "MasterCanvas";
         public bool isMasterCanvas;
 
         public UICanvas()

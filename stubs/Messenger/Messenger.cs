@@ -73,7 +73,6 @@ public static class Messenger
     public static void AddListener(string eventType, Action handler) { MessengerInternal.AddListener(eventType, handler); }
     public static void RemoveListener(string eventType, Action handler) { MessengerInternal.RemoveListener(eventType, handler); }
     public static void Broadcast(string eventType) { MessengerInternal.Broadcast(eventType); }
-    public static void Broadcast(string eventType, MessengerMode mode) { MessengerInternal.Broadcast(eventType); }
 }
 
 public static class Messenger<T>
@@ -105,5 +104,4 @@ public static class Messenger<T, U, V, W>
     public static void AddListener(string eventType, Action<T, U, V, W> handler) { MessengerInternal.AddListener(eventType, handler); }
     public static void RemoveListener(string eventType, Action<T, U, V, W> handler) { MessengerInternal.RemoveListener(eventType, handler); }
     public static void Broadcast(string eventType, T arg1, U arg2 = default(U), V arg3 = default(V), W arg4 = default(W)) { MessengerInternal.Broadcast(eventType, arg1, arg2, arg3, arg4); }
-    public static void Broadcast(string eventType, T arg1, U arg2, V arg3, W arg4, MessengerMode mode) { MessengerInternal.Broadcast(eventType, arg1, arg2, arg3, arg4); }
 }

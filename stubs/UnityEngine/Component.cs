@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour, coroutines and yield instructions
+// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour, coroutines and WaitForSeconds
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         public MethodInfo Awake, OnEnable, OnDisable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDestroy,
-            OnApplicationFocus, OnApplicationPause, OnApplicationQuit;
+            OnApplicationFocus, OnApplicationQuit;
         public bool Any;
 
         public static LifeInfo Get(Type t)
@@ -25,12 +25,11 @@ namespace UnityEngine
                 info.Awake = Find(t, "Awake", 0); info.OnEnable = Find(t, "OnEnable", 0); info.OnDisable = Find(t, "OnDisable", 0);
                 info.Start = Find(t, "Start", 0); info.Update = Find(t, "Update", 0); info.FixedUpdate = Find(t, "FixedUpdate", 0);
                 info.LateUpdate = Find(t, "LateUpdate", 0); info.OnGUI = Find(t, "OnGUI", 0); info.OnDestroy = Find(t, "OnDestroy", 0);
-                info.OnApplicationFocus = Find(t, "OnApplicationFocus", 1); info.OnApplicationPause = Find(t, "OnApplicationPause", 1);
-                info.OnApplicationQuit = Find(t, "OnApplicationQuit", 0);
+                info.OnApplicationFocus = Find(t, "OnApplicationFocus", 1); info.OnApplicationQuit = Find(t, "OnApplicationQuit", 0);
             }
             info.Any = info.Awake != null || info.OnEnable != null || info.OnDisable != null || info.Start != null || info.Update != null
                 || info.FixedUpdate != null || info.LateUpdate != null || info.OnGUI != null || info.OnDestroy != null
-                || info.OnApplicationFocus != null || info.OnApplicationPause != null || info.OnApplicationQuit != null;
+                || info.OnApplicationFocus != null || info.OnApplicationQuit != null;
             return s_Infos[t] = info;
         }
 
@@ -63,24 +62,13 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.m_Transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         internal virtual bool EnabledFlag { get { return true; } }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
-        }
 
         // Runs Awake / OnEnable / OnDisable as the object's active state and enabled flag now require.
         internal void SyncState()
@@ -147,8 +135,6 @@ namespace UnityEngine
                 SyncState();
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject.m_Hier; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -168,14 +154,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in EngineLoop.s_Coroutines)
-                if (co.m_Owner == this && co.m_Routine == routine) co.m_Done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in EngineLoop.s_Coroutines) if (co.m_Owner == this) co.m_Done = true;
@@ -187,58 +165,29 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
-        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        readonly IEnumerator m_Routine;
         internal bool m_Done;
-        internal object m_Wait;
-        internal double m_ResumeAt;
+        internal double m_ResumeAt;     // scaled time at which the current wait is over
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
             m_Routine = routine;
-            m_Stack.Push(routine);
-        }
-
-        // Whether the current wait is over (endOfFrame: this is the end-of-frame pass).
-        internal bool Ready(bool endOfFrame)
-        {
-            if (m_Wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame) return false;
-            if (m_Wait is WaitForSeconds) return Time.s_Time >= m_ResumeAt;
-            if (m_Wait is WaitForSecondsRealtime) return Time.s_Unscaled >= m_ResumeAt;
-            if (m_Wait is Coroutine c) return c.m_Done;
-            if (m_Wait is AsyncOperation op) return op.isDone;
-            return true;
         }
 
         // Runs the routine to its next yield.
         internal void Step()
         {
-            while (!m_Done)
+            bool moved;
+            try { moved = m_Routine.MoveNext(); }
+            catch (Exception ex)
             {
-                IEnumerator e = m_Stack.Peek();
-                bool moved;
-                try { moved = e.MoveNext(); }
-                catch (Exception ex)
-                {
-                    m_Done = true;
-                    Debug.LogException(ex, m_Owner);
-                    return;
-                }
-                if (!moved)
-                {
-                    m_Stack.Pop();
-                    if (m_Stack.Count == 0) m_Done = true;
-                    continue;
-                }
-                object y = e.Current;
-                if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
-                m_Wait = y;
-                if (y is WaitForSeconds w) m_ResumeAt = Time.s_Time + w.m_Seconds;
-                else if (y is WaitForSecondsRealtime r) m_ResumeAt = Time.s_Unscaled + r.waitTime;
+                m_Done = true;
+                Debug.LogException(ex, m_Owner);
                 return;
             }
+            if (!moved) m_Done = true;
+            else m_ResumeAt = Time.s_Time + (m_Routine.Current is WaitForSeconds w ? w.m_Seconds : 0);
         }
     }
 
@@ -247,12 +196,4 @@ namespace UnityEngine
         internal readonly float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

@@ -4,29 +4,24 @@ namespace UnityEngine
     public class Texture : Object { }
     public class Texture2D : Texture { }
     public class Sprite : Object { }
-    public class AudioClip : Object { }
 
     public class Material : Object
     {
         public Color color = Color.white;
 
-        public Material() { }
-        public Material(Material source) { color = source.color; m_Name = source.m_Name; }
     }
 
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] Material m_SharedMaterial;
         Material m_Material;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
-        // Like Unity: the first read makes this renderer its own copy of the shared material.
+        // Like Unity: the first read makes this renderer its own material.
         public Material material
         {
-            get { return m_Material ?? (m_Material = m_SharedMaterial != null ? new Material(m_SharedMaterial) : new Material()); }
+            get { return m_Material ?? (m_Material = new Material()); }
             set { m_Material = value; }
         }
     }
@@ -52,10 +47,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public bool mute;
-        public bool loop;
         bool m_Playing;
 
         public bool isPlaying { get { return m_Playing; } }
@@ -80,8 +71,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
-            public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
-            public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
             public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
             public ParticleSystemStopAction stopAction { get { return m_System.m_StopAction; } set { m_System.m_StopAction = value; } }
         }

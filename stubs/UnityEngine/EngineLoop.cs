@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop (EngineLoop, stand-in-only) and Time
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -8,25 +7,20 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_Time, s_Unscaled;
+        internal static double s_Time;
         static float s_TimeScale = 1f;
 
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_Unscaled; } }
-        public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-        public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
-            s_Time = s_Unscaled = 0;
+            s_Time = 0;
             s_TimeScale = 1f;
             deltaTime = unscaledDeltaTime = 0f;
             fixedDeltaTime = 0.02f;
-            frameCount = 0;
         }
     }
 
@@ -34,7 +28,6 @@ namespace UnityEngine
     {
         internal static readonly List<Component> s_PendingStart = new List<Component>();
         internal static readonly List<Object> s_PendingDestroy = new List<Object>();
-        internal static readonly List<KeyValuePair<Object, double>> s_DelayedDestroy = new List<KeyValuePair<Object, double>>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static double s_FixedAccum;
 
@@ -44,10 +37,8 @@ namespace UnityEngine
 
         public static void Frame(float dt)
         {
-            Time.frameCount++;
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
-            Time.s_Unscaled += dt;
             Time.s_Time += Time.deltaTime;
 
             while (s_PendingStart.Count > 0)
@@ -58,7 +49,7 @@ namespace UnityEngine
                 {
                     if (c.m_Started || c.m_Destroyed || !c.m_EnabledState) continue;
                     c.m_Started = true;
-                    if (Call(c, c.m_Info.Start, null) is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
+                    Call(c, c.m_Info.Start, null);
                 }
             }
 
@@ -74,7 +65,7 @@ namespace UnityEngine
             Time.deltaTime = frameDelta;
 
             Pass(i => i.Update);
-            RunCoroutines(false);
+            RunCoroutines();
             if (Updated != null)
                 foreach (Action a in Updated.GetInvocationList())
                 {
@@ -83,14 +74,7 @@ namespace UnityEngine
                 }
             Pass(i => i.LateUpdate);
             Pass(i => i.OnGUI);
-            RunCoroutines(true);
 
-            for (int i = s_DelayedDestroy.Count - 1; i >= 0; i--)
-                if (s_DelayedDestroy[i].Value <= Time.s_Time)
-                {
-                    s_PendingDestroy.Add(s_DelayedDestroy[i].Key);
-                    s_DelayedDestroy.RemoveAt(i);
-                }
             while (s_PendingDestroy.Count > 0)
             {
                 Object[] list = s_PendingDestroy.ToArray();
@@ -114,10 +98,10 @@ namespace UnityEngine
             }
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (Coroutine co in s_Coroutines.ToArray())
-                if (!co.m_Done && co.Ready(endOfFrame)) co.Step();
+                if (!co.m_Done && Time.s_Time >= co.m_ResumeAt) co.Step();
             s_Coroutines.RemoveAll(co => co.m_Done);
         }
 
@@ -136,7 +120,6 @@ namespace UnityEngine
         public static void Focus(bool hasFocus)
         {
             if (!hasFocus) Broadcast(i => i.OnApplicationFocus, false);
-            Broadcast(i => i.OnApplicationPause, !hasFocus);
             if (hasFocus) Broadcast(i => i.OnApplicationFocus, true);
             if (!hasFocus) PlayerPrefs.Save();
         }
@@ -163,7 +146,6 @@ namespace UnityEngine
                 if (!go.m_Destroyed && go.transform.m_Parent is null) Object.DestroyNow(go);
             s_PendingStart.Clear();
             s_PendingDestroy.Clear();
-            s_DelayedDestroy.Clear();
             s_Coroutines.Clear();
             s_FixedAccum = 0;
             SceneManagement.SceneManager.Init();

@@ -21,8 +21,6 @@ namespace UnityEngine
         internal readonly bool m_IsAsset;
         internal int m_SceneHandle;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, EngineLoop.BuildingAssets, false)
         {
             m_Hier = !m_IsAsset;
@@ -59,7 +57,6 @@ namespace UnityEngine
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy { get { return m_Hier; } }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(transform.root.gameObject.m_SceneHandle); } }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -160,13 +157,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in m_Components) if (c is T t) list.Add(t);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !m_Hier) return default(T);
@@ -214,8 +204,6 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;

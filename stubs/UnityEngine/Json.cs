@@ -60,12 +60,10 @@ namespace UnityEngine
     // Public and [SerializeField] fields (not properties); enums as numbers; null strings, arrays and classes written empty.
     public static class JsonUtility
     {
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
-            return Write(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint, IndentSize = 4 });
+            return Write(obj, obj.GetType()).ToJsonString();
         }
 
         public static T FromJson<T>(string json)

@@ -5,17 +5,15 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, Android = 11 }
 
     public static class Debug
     {
         public static void Log(object message) { Write(message, LogType.Log, ""); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(message, LogType.Warning, ""); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(message, LogType.Error, ""); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? ""); }
@@ -63,11 +61,10 @@ namespace UnityEngine
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -138,7 +135,6 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
 
@@ -150,15 +146,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 }
 

@@ -44,16 +44,11 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // ---- Destroy ----
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (obj is null) return;
-            if (t <= 0f) EngineLoop.s_PendingDestroy.Add(obj);
-            else EngineLoop.s_DelayedDestroy.Add(new KeyValuePair<Object, double>(obj, Time.s_Time + t));
+            EngineLoop.s_PendingDestroy.Add(obj);
         }
-
-        public static void DestroyImmediate(Object obj) { DestroyNow(obj); }
 
         internal static void DestroyNow(Object obj)
         {
@@ -93,12 +88,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
         // ---- Instantiate ----
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -108,11 +97,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Clone(original, parent, false, false, default(Vector3), default(Quaternion));
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, false, default(Vector3), default(Quaternion));
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

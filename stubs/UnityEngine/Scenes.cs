@@ -4,19 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {
         internal static readonly Dictionary<string, GameObject> s_Assets = new Dictionary<string, GameObject>();
 
         public static void Register(string path, GameObject prefab) { s_Assets[path] = prefab; }
-
-        public static Object Load(string path) { return Load<Object>(path); }
 
         public static T Load<T>(string path) where T : Object
         {
@@ -42,9 +36,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         readonly int m_Handle;
 
@@ -53,8 +45,6 @@ namespace UnityEngine.SceneManagement
         SceneManager.SceneData Data { get { return SceneManager.s_Data.TryGetValue(m_Handle, out var d) ? d : null; } }
 
         public int handle { get { return m_Handle; } }
-        public string name { get { return Data?.name; } }
-        public int buildIndex { get { return Data?.buildIndex ?? -1; } }
         public bool isLoaded { get { return Data?.loaded ?? false; } }
         public bool IsValid() { return isLoaded; }
 
@@ -63,20 +53,12 @@ namespace UnityEngine.SceneManagement
             int h = m_Handle;
             return GameObject.s_Live.FindAll(go => go.transform.m_Parent is null && go.m_SceneHandle == h).ToArray();
         }
-
-        public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
-        public override bool Equals(object other) { return other is Scene s && Equals(s); }
-        public override int GetHashCode() { return m_Handle; }
-        public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
     }
 
     public static class SceneManager
     {
         internal sealed class SceneData
         {
-            public string name;
-            public int buildIndex;
             public bool loaded = true;
         }
 
@@ -92,11 +74,9 @@ namespace UnityEngine.SceneManagement
             s_Data.Clear();
             s_Loaded.Clear();
             s_DdolHandle = ++s_NextHandle;
-            s_Data[s_DdolHandle] = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
+            s_Data[s_DdolHandle] = new SceneData();
             s_ActiveHandle = CreateScene("Boot").handle;
         }
-
-        public static int sceneCount { get { return s_Loaded.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(s_ActiveHandle); }
 
@@ -112,12 +92,10 @@ namespace UnityEngine.SceneManagement
         public static Scene CreateScene(string sceneName)
         {
             int h = ++s_NextHandle;
-            s_Data[h] = new SceneData { name = sceneName, buildIndex = s_Loaded.Count };
+            s_Data[h] = new SceneData();
             s_Loaded.Add(h);
             return new Scene(h);
         }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { go.transform.root.gameObject.m_SceneHandle = scene.handle; }
 
         // The scene's objects are destroyed at the end of the frame; DontDestroyOnLoad ones live in their own scene.
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -127,7 +105,7 @@ namespace UnityEngine.SceneManagement
             s_Data[scene.handle].loaded = false;
             s_Loaded.Remove(scene.handle);
             if (s_ActiveHandle == scene.handle) s_ActiveHandle = s_Loaded[0];
-            return new AsyncOperation { isDone = true };
+            return new AsyncOperation();
         }
     }
 }

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): Transform hierarchy and RectTransform
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World = 0, Self = 1 }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [SerializeField] internal Vector3 m_LocalPosition;
         [SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -33,10 +32,8 @@ namespace UnityEngine
         public Vector3 lossyScale { get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 position)
@@ -60,8 +57,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public void LookAt(Vector3 worldPosition)
         {
@@ -119,38 +114,20 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
     }
 
     public sealed class RectTransform : Transform
     {
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
         [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
 
         // The anchors are taken to sit at the parent's pivot, so this is localPosition x, y.
         public Vector2 anchoredPosition
         {
             get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
             set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
-        }
-
-        public Rect rect
-        {
-            get
-            {
-                Rect pr = m_Parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
-                float w = m_SizeDelta.x + pr.width * (m_AnchorMax.x - m_AnchorMin.x);
-                float h = m_SizeDelta.y + pr.height * (m_AnchorMax.y - m_AnchorMin.y);
-                return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
-            }
         }
 
         public Vector2 offsetMin

@@ -25,17 +25,14 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     // One sorting layer: Unity's "Default".
     public struct SortingLayer
     {
         public int id { get; private set; }
-        public string name { get; private set; }
 
-        public static SortingLayer[] layers { get { return new[] { new SortingLayer { id = 0, name = "Default" } }; } }
+        public static SortingLayer[] layers { get { return new[] { new SortingLayer { id = 0 } }; } }
     }
 
     public static class RectTransformUtility

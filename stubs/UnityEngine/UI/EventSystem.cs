@@ -37,9 +37,5 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public float distance;
-    }
+    public struct RaycastResult { }
 }

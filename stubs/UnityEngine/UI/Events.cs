@@ -18,8 +18,6 @@ namespace UnityEngine.Events
         protected void Remove(Delegate call) { Calls.Remove(call); }
         // A copy, so listeners added or removed while invoking take effect from the next Invoke, as in Unity.
         protected Delegate[] Snapshot() { return Calls.ToArray(); }
-
-        public void RemoveAllListeners() { Calls.Clear(); }
     }
 
     [Serializable]
