@@ -23,17 +23,6 @@ public class JobTests1
         SaveCell((int)SaveData.CONTAINER_DATA_TYPE.TURRET, index, CubeSetting.ColorType.yellow, level);
     }
 
-    static bool Visible(string element)
-    {
-        return UnityEngine.Object.FindObjectsOfType<UIElement>().Any(e => e.isVisible && e.elementName == element);
-    }
-
-    static void RunUntil(GameHost host, Func<bool> done, float maxSeconds)
-    {
-        for (float t = 0; t < maxSeconds && !done(); t += GameHost.FrameTime)
-            host.Frame();
-    }
-
     static int Level(CubeContainer cell)
     {
         return cell.Cube == null ? 0 : cell.Cube.CubeLevel;
@@ -75,13 +64,13 @@ public class JobTests1
     public void WonMissionRaisesTheLevelAndUnlocksATurretCell()
     {
         GameHost host = TestGame.StartPlaying(2, () => SaveTurret(0, 6));
-        RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE == 3, 30);
+        TestGame.RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE == 3, 30);
 
         Assert.Equal(3, SaveData.MISSION_LEVEL.VALUE);
         Assert.Equal(3, SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE);
         Assert.Equal(2, SaveData.CONTAINER_ON_TURRET_LEVEL_MAP_X.VALUE);
         Assert.False(host.TurretCell(1).Locked);
-        Assert.True(Visible("UnlockedTip_Window"));
+        Assert.True(TestGame.Shown("UnlockedTip_Window"));
     }
 
     // Job 2
@@ -89,7 +78,7 @@ public class JobTests1
     public void LostMissionLowersTheLevelAndRestarts()
     {
         GameHost host = TestGame.StartPlaying(3);
-        RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE != 3, 30);
+        TestGame.RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE != 3, 30);
 
         Assert.Equal(2, SaveData.MISSION_LEVEL.VALUE);
         Assert.Equal(1, SaveData.LOST_COUNT_FOR_UFO.VALUE);
@@ -109,7 +98,7 @@ public class JobTests1
         List<Enemy> hit = new List<Enemy>();
         Messenger<Enemy, double, CubeSetting.ColorType, bool>.AddListener(DLEvents.UI_HIT_ENEMY, (e, v, c, crit) => hit.Add(e));
 
-        RunUntil(host, () => hit.Count > 0, 10);
+        TestGame.RunUntil(host, () => hit.Count > 0, 10);
 
         Assert.NotEmpty(hit);
         Assert.True(hit[0].CurrentLife < hit[0].MaxLife);
@@ -129,11 +118,11 @@ public class JobTests1
             SaveTurret(0, 6);
             SaveData.ADS_DOUBLE_COIN_TIME.VALUE = 300;
         });
-        RunUntil(host, () => Kills > 0, 15);
+        TestGame.RunUntil(host, () => Kills > 0, 15);
         Assert.Equal(20u, SaveData.GOLD.GetGold());
         Assert.True(GameManager.Instance.Coin3DContainer.childCount >= 2);
 
-        RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE == 2, 20);
+        TestGame.RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE == 2, 20);
         host.Run(4);
         Assert.Equal(10, Kills);
         Assert.Equal(20u + 2u * 10u, SaveData.GOLD.GetGold());
@@ -236,7 +225,7 @@ public class JobTests1
         });
 
         host.Execute("drag m3 ashcan");
-        Assert.True(Visible("Tip_Window"));
+        Assert.True(TestGame.Shown("Tip_Window"));
         Assert.Equal(4, GameManager.Instance.CubeManager.GetCubeNum());
         host.Execute("click ConfirmButton");
         host.Run(4);
@@ -246,7 +235,7 @@ public class JobTests1
         Assert.True(SaveData.SOLD_CUBE.VALUE);
 
         host.Execute("drag m0 ashcan");
-        Assert.True(Visible("Tip_Window"));
+        Assert.True(TestGame.Shown("Tip_Window"));
         Assert.False(GameObject.Find("CancelButton"));
         host.Execute("click ConfirmButton");
         host.Run(1);
@@ -291,13 +280,13 @@ public class JobTests1
         Assert.False(SaveData.IS_LEAPTING_THROUGH_TIME.VALUE);
         Assert.Equal(0, SaveData.CARD.LOAD(CardsData.CardType.CoinDropRate, CardsData.Quality.Normal, false));
         Assert.Equal(2, SaveData.CARD.LOAD(CardsData.CardType.CoinDropRate, CardsData.Quality.Normal, true));
-        Assert.True(Visible("GetNewCard_Window"));
+        Assert.True(TestGame.Shown("GetNewCard_Window"));
         CardsData.Data row = DataManager.Instance.CardsData.m_Data.First(d => d.type == CardsData.CardType.CoinDropRate && d.quality == CardsData.Quality.Normal);
         Assert.Equal(2 * row.effectValue, GameSettings.CARDS_ADDITION(CardsData.CardType.CoinDropRate));
 
         host.Run(3);
         Assert.Equal("clicked CloseButton", host.Execute("click CloseButton"));
-        Assert.False(Visible("GetNewCard_Window"));
+        Assert.False(TestGame.Shown("GetNewCard_Window"));
         host.Execute("click CardsButton");
         Assert.Equal(1, GameObject.Find("Cards_Window").GetComponentsInChildren<CardsListItem>().Length);
     }
@@ -308,17 +297,17 @@ public class JobTests1
     {
         GameHost host = TestGame.StartPlaying(1, () => SaveData.GEM.VALUE = 10000);
         host.Execute("click ShopButton");
-        Assert.True(Visible("Shop_Window"));
+        Assert.True(TestGame.Shown("Shop_Window"));
         int price = int.Parse(GameObject.Find("BuyCard_1").transform.Find("Price").GetComponent<UnityEngine.UI.Text>().text);
 
         host.Execute("click BuyCard_1_Buy");
-        Assert.True(Visible("Tip_Window"));
+        Assert.True(TestGame.Shown("Tip_Window"));
         Assert.Equal(10000, SaveData.GEM.VALUE);
         host.Execute("click ConfirmButton");
         host.Run(1);
 
         Assert.Equal(10000 - price, SaveData.GEM.VALUE);
-        Assert.True(Visible("GetNewCard_Window"));
+        Assert.True(TestGame.Shown("GetNewCard_Window"));
         Assert.True(SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(11));
         Assert.Equal("BuyCard_1_Buy is not clickable", host.Click("BuyCard_1_Buy"));
 
@@ -335,7 +324,7 @@ public class JobTests1
         host.Execute("click ShopButton");
         host.Execute("click BuyCard_2_Buy");
 
-        Assert.True(Visible("Tip_Window"));
+        Assert.True(TestGame.Shown("Tip_Window"));
         Assert.Equal(I2.Loc.ScriptLocalization.NotEnoughGems, GameObject.Find("TipText").GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(GameObject.Find("CancelButton"));
         Assert.False(SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(12));
@@ -348,11 +337,11 @@ public class JobTests1
         GameHost host = TestGame.StartPlaying();
         host.Execute("click AttackX2_WatchAd");
         Assert.Equal(0, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
-        Assert.True(Visible("Waiting_Layer"));
+        Assert.True(TestGame.Shown("Waiting_Layer"));
 
         host.Run(2);
         Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, 297, 300);
-        Assert.False(Visible("Waiting_Layer"));
+        Assert.False(TestGame.Shown("Waiting_Layer"));
         Assert.Equal(1, SaveData.GetInt("exwatchad", 0));
     }
 
@@ -366,7 +355,7 @@ public class JobTests1
 
         Assert.Equal(AdsManager.Instance.ads_double_attack_bonus_time, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
         Assert.Equal(TutorialPhase.AUTO_MERGE, SaveData.TUTORIAL_PHASE.VALUE);
-        Assert.False(Visible("Waiting_Layer"));
+        Assert.False(TestGame.Shown("Waiting_Layer"));
         Assert.Equal(0, SaveData.GetInt("exwatchad", 0));
     }
 
@@ -406,7 +395,7 @@ public class JobTests1
 
         Assert.NotNull(GameObject.Find(GameSettings.RES_UFO + "(Clone)"));
         Assert.Null(host.Execute("tap ufo"));
-        Assert.True(Visible("UFOAd_Window"));
+        Assert.True(TestGame.Shown("UFOAd_Window"));
         Assert.Null(GameObject.Find(GameSettings.RES_UFO + "(Clone)"));
         Assert.Equal(1, SaveData.GetInt("exclickufo", 0));
         Assert.True(AdsManager.Instance.FreeUFO);
@@ -414,7 +403,7 @@ public class JobTests1
         uint gold = SaveData.GOLD.GetGold();
         AdsManager.AdsType reward = AdsManager.Instance.CurrentUFOAdType;
         host.Execute("click UFOAd_Free");
-        Assert.False(Visible("UFOAd_Window"));
+        Assert.False(TestGame.Shown("UFOAd_Window"));
         host.Run(6);
         if (reward == AdsManager.AdsType.Coin)
             Assert.True(SaveData.GOLD.GetGold() > gold);

@@ -11,30 +11,9 @@ using Xunit;
 
 static class LaterJob
 {
-    public static string NewPrefs()
-    {
-        return Path.Combine(Path.GetTempPath(), "cube-test-" + Guid.NewGuid().ToString("N") + ".json");
-    }
-
-    public static bool Shown(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType<UIElement>().Any(e => e.elementName == name && e.isVisible);
-    }
-
-    public static T Private<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     public static Cube Place(GameHost host, string cell, int level)
     {
         return GameManager.Instance.CubeManager.AddCube(level, true, CubeSetting.ColorType.yellow, host.Cell(cell));
-    }
-
-    public static void RunUntil(GameHost host, Func<bool> done, float seconds)
-    {
-        for (float t = 0; t < seconds && !done(); t += GameHost.FrameTime)
-            host.Frame();
     }
 }
 
@@ -45,7 +24,7 @@ public class LaterJobSwitchTests
     {
         GameHost host = TestGame.StartPlaying();
         host.Execute("click AutoMergeToggle");
-        Assert.True(LaterJob.Shown("AutoMergeAds_Window"));
+        Assert.True(TestGame.Shown("AutoMergeAds_Window"));
         Assert.False(GameObject.Find("AutoMergeToggle").GetComponent<Toggle>().isOn);
         Assert.False(SaveData.AUTO_MERGE_SWITCH.VALUE);
         UICaller.HIDE_AUTO_MERGE_ADS();
@@ -57,10 +36,10 @@ public class LaterJobSwitchTests
         Assert.False(SaveData.AUTO_MERGE_SWITCH.VALUE);
         host.Execute("click AutoMergeToggle");
         Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
-        Assert.False(LaterJob.Shown("AutoMergeAds_Window"));
+        Assert.False(TestGame.Shown("AutoMergeAds_Window"));
 
         host.Execute("click SpeedX2Toggle");
-        Assert.True(LaterJob.Shown("DoubleGameSpeedAds_Window"));
+        Assert.True(TestGame.Shown("DoubleGameSpeedAds_Window"));
         Assert.False(SaveData.DOUBLE_GAME_SPEED_SWITCH.VALUE);
     }
 
@@ -84,7 +63,7 @@ public class LaterJobOfflineTests
     {
         GameHost host = TestGame.StartPlaying(12, () =>
             SaveData.CURRENT_TIME.VALUE = UnbiasedTime.Instance.Now().AddMinutes(-60).ToBinary());
-        Assert.True(LaterJob.Shown("OfflineEarnings_Panel"));
+        Assert.True(TestGame.Shown("OfflineEarnings_Panel"));
         Assert.Equal(0f, Time.timeScale);
         uint coins = GameSettings.GET_OFFLINE_EARNING_COIN(60, GameSettings.OfflineEarningType.Offline);
         Assert.Equal(DLUtils.ConvertIntToString(coins, 2), GameObject.Find("CoinAmount").GetComponent<Text>().text);
@@ -94,7 +73,7 @@ public class LaterJobOfflineTests
         host.Run(2f);
         Assert.False(GameObject.Find("DoubleOffline_WatchAd").GetComponent<Button>().interactable);
         host.Execute("click Offline_Close");
-        Assert.False(LaterJob.Shown("OfflineEarnings_Panel"));
+        Assert.False(TestGame.Shown("OfflineEarnings_Panel"));
         host.Run(8f);
         Assert.Equal(gold + 2 * coins, SaveData.GOLD.GetGold());
     }
@@ -106,14 +85,14 @@ public class LaterJobOfflineTests
         host.Execute("focus off");
         host.Execute("focus on");
         host.Run(0.2f);
-        Assert.False(LaterJob.Shown("OfflineEarnings_Panel"));
-        Assert.False(LaterJob.Shown("Waiting_Layer"));
+        Assert.False(TestGame.Shown("OfflineEarnings_Panel"));
+        Assert.False(TestGame.Shown("Waiting_Layer"));
 
         host.Execute("focus off");
         SaveData.CURRENT_TIME.VALUE = DateTime.FromBinary(SaveData.CURRENT_TIME.VALUE).AddMinutes(-300).ToBinary();
         host.Execute("focus on");
         host.Run(0.2f);
-        Assert.True(LaterJob.Shown("OfflineEarnings_Panel"));
+        Assert.True(TestGame.Shown("OfflineEarnings_Panel"));
         Assert.Equal(DLUtils.ConvertIntToString(12 * 240 / 12, 2), GameObject.Find("CoinAmount").GetComponent<Text>().text);
     }
 }
@@ -123,23 +102,23 @@ public class LaterJobPremiumBonusTests
     [Fact]
     public void PremiumUserGetsHundredGemsOncePerUtcDay()
     {
-        string prefs = LaterJob.NewPrefs();
+        string prefs = TestGame.NewPrefs();
         GameHost host = TestGame.Start(prefs, () =>
         {
             SaveData.TUTORIAL_PHASE.VALUE = 2000;
             SaveData.IS_PREMIUM_USER.VALUE = true;
         }, 4f);
         Assert.Equal(100, SaveData.GEM.VALUE);
-        Assert.True(LaterJob.Shown("PremiumBonus_Window"));
+        Assert.True(TestGame.Shown("PremiumBonus_Window"));
         Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, true);
         Assert.Equal(100, SaveData.GEM.VALUE);
         host.Execute("quit");
 
         TestGame.Start(prefs, null, 4f);
         Assert.Equal(100, SaveData.GEM.VALUE);
-        Assert.False(LaterJob.Shown("PremiumBonus_Window"));
+        Assert.False(TestGame.Shown("PremiumBonus_Window"));
         Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, false);
-        Assert.False(LaterJob.Shown("PremiumBonus_Window"));
+        Assert.False(TestGame.Shown("PremiumBonus_Window"));
     }
 }
 
@@ -186,11 +165,11 @@ public class LaterJobLevelReloadTests
         CubeContainer oldCell = host.MergeCell(2);
 
         host.Execute("console 修改关卡号： -5-");
-        Assert.True(LaterJob.Shown("SceneLoader_Panel"));
+        Assert.True(TestGame.Shown("SceneLoader_Panel"));
         host.Run(3f);
         Assert.Equal(5, SaveData.MISSION_LEVEL.VALUE);
         Assert.False(oldCell);
-        Assert.False(LaterJob.Shown("SceneLoader_Panel"));
+        Assert.False(TestGame.Shown("SceneLoader_Panel"));
         Assert.Equal(3, host.MergeCell(2).Cube.CubeLevel);
         Assert.Equal(2, host.TurretCell(0).Cube.CubeLevel);
         Assert.Equal(2, GameManager.Instance.CubeManager.cubeList.Count);
@@ -269,7 +248,7 @@ public class LaterJobSaveTests
     [Fact]
     public void ValuesSurviveARestart()
     {
-        string prefs = LaterJob.NewPrefs();
+        string prefs = TestGame.NewPrefs();
         GameHost host = TestGame.Start(prefs, () => SaveData.TUTORIAL_PHASE.VALUE = 2000, 4f);
         host.Execute("console 修改金币： +500");
         host.Execute("console 修改紫宝石： +7");
@@ -299,7 +278,7 @@ public class LaterJobTutorialTests
     {
         GameHost host = TestGame.Start();
         Assert.Equal(TutorialPhase.BUY_CUBES, SaveData.TUTORIAL_PHASE.VALUE);
-        Assert.True(LaterJob.Shown("Tip_Window"));
+        Assert.True(TestGame.Shown("Tip_Window"));
         Assert.Equal(0f, Time.timeScale);
         host.Execute("click ConfirmButton");
         Assert.Equal(1f, Time.timeScale);
@@ -382,13 +361,13 @@ public class LaterJobAnalyticsTests
         GameHost host = TestGame.StartPlaying();
         Assert.Contains("Umeng.Analytics.StartWithAppKeyAndChannelId(YOUR_UMENG_APP_KEY, tap)", log);
         Assert.Contains("Umeng.GA.StartLevel(Level_1)", log);
-        LaterJob.RunUntil(host, () => log.Contains("Umeng.GA.FailLevel(Level_1)"), 30f);
+        TestGame.RunUntil(host, () => log.Contains("Umeng.GA.FailLevel(Level_1)"), 30f);
         Assert.Contains("Umeng.GA.FailLevel(Level_1)", log);
 
         LaterJob.Place(host, "t0", 4);
-        LaterJob.RunUntil(host, () => log.Contains("Umeng.GA.FinishLevel(Level_1)"), 60f);
+        TestGame.RunUntil(host, () => log.Contains("Umeng.GA.FinishLevel(Level_1)"), 60f);
         Assert.Contains("Umeng.GA.FinishLevel(Level_1)", log);
-        LaterJob.RunUntil(host, () => log.Contains("Umeng.GA.SetUserLevel(2)"), 10f);
+        TestGame.RunUntil(host, () => log.Contains("Umeng.GA.SetUserLevel(2)"), 10f);
         Assert.Contains("Umeng.GA.SetUserLevel(2)", log);
 
         host.Execute("click AttackX2_WatchAd");
@@ -432,7 +411,7 @@ public class LaterJobSmallComponentTests
 
         host.Run(1.75f);
         Assert.Equal(60, Application.targetFrameRate);
-        Assert.InRange(LaterJob.Private<float>(GameObject.FindGameObjectWithTag("UICamera").GetComponent<ShowFPS_OnGUI>(), "m_FPS"), 59f, 61f);
+        Assert.InRange(TestGame.Field<float>(GameObject.FindGameObjectWithTag("UICamera").GetComponent<ShowFPS_OnGUI>(), "m_FPS"), 59f, 61f);
         Assert.InRange(VideoEffectManager.Instance.portal.transform.eulerAngles.y, 180f, 200f);
 
         EnemyLifeBar bar = UnityEngine.Object.FindObjectsOfType<EnemyLifeBar>().First(b => b.followObject != null);

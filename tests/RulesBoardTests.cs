@@ -130,10 +130,10 @@ public class RulesAdsTimerTests
         SaveData.LOST_COUNT_FOR_UFO.VALUE = losses;
         var waits = Enumerable.Range(0, 1000).Select(_ =>
         {
-            RulesKit.SetField(ads, "nextUFOTime", 0);
-            RulesKit.SetField(ads, "freeUFO", free);
+            TestGame.SetField(ads, "nextUFOTime", 0);
+            TestGame.SetField(ads, "freeUFO", free);
             Tick();
-            return RulesKit.Field<int>(ads, "nextUFOTime");
+            return TestGame.Field<int>(ads, "nextUFOTime");
         }).ToList();
         Assert.Equal(min, waits.Min());
         Assert.Equal(max, waits.Max());

@@ -14,7 +14,7 @@ public static class RulesKit
         DOTween.KillAll();
         MessengerInternal.eventTable.Clear();
         Time.timeScale = 1f;
-        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "cube-rules-" + Guid.NewGuid().ToString("N") + ".json");
+        PlayerPrefs.FilePath = TestGame.NewPrefs();
     }
 
     public static void OwnCards(CardsData.CardType type, CardsData.Quality quality, int amount, bool opened = true)
@@ -29,15 +29,5 @@ public static class RulesKit
         MethodInfo m = type.GetMethod(method, BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         try { return m.Invoke(target is Type ? null : target, args); }
         catch (TargetInvocationException e) { throw e.InnerException; }
-    }
-
-    public static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
-    public static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 }

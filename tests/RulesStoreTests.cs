@@ -158,7 +158,7 @@ public class RulesSaveDataTests
     [Fact]
     public void BoardCubesSavedClearedAndRestored()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "cube-rules-" + Guid.NewGuid().ToString("N") + ".json");
+        string prefs = TestGame.NewPrefs();
         GameHost host = TestGame.Start(prefs, () => { SaveData.TUTORIAL_PHASE.VALUE = 2000; SaveData.MISSION_LEVEL.VALUE = 3; }, 4f);
         CubeManager cm = GameManager.Instance.CubeManager;
         Cube gone = cm.AddCube(2, true, CubeSetting.ColorType.yellow, host.MergeCell(0));

@@ -2,6 +2,7 @@
 // game's static state as a fresh process has it.
 using System;
 using System.IO;
+using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -17,8 +18,7 @@ public static class TestGame
     /// </summary>
     public static GameHost Start(Action prepare = null, float seconds = 4f)
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "cube-test-" + Guid.NewGuid().ToString("N") + ".json");
-        return Start(prefs, prepare, seconds);
+        return Start(NewPrefs(), prepare, seconds);
     }
 
     /// <summary>A start on the given save file (a second start of the same player).</summary>
@@ -67,6 +67,32 @@ public static class TestGame
     static void Set(Type type, string field, object value)
     {
         type.GetField(field, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, value);
+    }
+
+    public static string NewPrefs()
+    {
+        return Path.Combine(Path.GetTempPath(), "cube-test-" + Guid.NewGuid().ToString("N") + ".json");
+    }
+
+    public static bool Shown(string element)
+    {
+        return UnityEngine.Object.FindObjectsOfType<DoozyUI.UIElement>().Any(e => e.elementName == element && e.isVisible);
+    }
+
+    public static void RunUntil(GameHost host, Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += GameHost.FrameTime)
+            host.Frame();
+    }
+
+    public static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    public static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     /// <summary>Collects the game's log while the test runs.</summary>
