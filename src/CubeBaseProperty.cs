@@ -35,6 +35,8 @@ public class CubeBaseProperty
         this.starLevel = starLevel;
         this.cubeLevel = cubeLevel;
 
+        // Cube.IsFacedToTarget fires only at a target within faceToArea + 2 ahead of the fire point,
+        // so a turret keeps its target only while it is about that close.
         AttackRange = 4.5f;
         switch (colorType)
         {
