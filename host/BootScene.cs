@@ -187,7 +187,8 @@ static class BootScene
         NamedButton("CloseButton", unlocked);
 
         Element("Waiting_Layer", Popup, canvas);
-        Element("PremiumBonus_Window", Popup, canvas, true);
+        NamedButton("CloseButton", Element("PremiumBonus_Window", Popup, canvas, true))
+            .onClick.AddListener(() => UIManager.HideUiElement("PremiumBonus_Window", Popup));
 
         Transform newCard = Element("GetNewCard_Window", Popup, canvas, true);
         Make.UI("Cards", newCard);
@@ -221,12 +222,15 @@ static class BootScene
             slot.cardDescription = Make.UI<Text>("Description", slot.transform);
             slot.soldOutMask = Make.UI("SoldOut", slot.transform);
         }
+        // The shop and cards windows cover the board, so the buy button hides while they are open.
+        Make.Field(shop.GetComponent<PauseGameWhenOpenWindow>(), "hideBuyCubeButton", true);
         NamedButton("Shop_Close", shop).onClick.AddListener(() => UIManager.HideUiElement("Shop_Window", Popup));
 
         Transform cards = Element("Cards_Window", Popup, canvas, true);
         UICards list = cards.gameObject.AddComponent<UICards>();
         list.itemContainer = Make.UI("Items", cards).transform;
         list.itemPrefab = CardsListItemPrefab();
+        Make.Field(cards.GetComponent<PauseGameWhenOpenWindow>(), "hideBuyCubeButton", true);
         NamedButton("Cards_Close", cards).onClick.AddListener(() => UIManager.HideUiElement("Cards_Window", Popup));
 
         Transform offline = Element("OfflineEarnings_Panel", Popup, canvas, true);

@@ -184,11 +184,15 @@ public class GameHost
                 return null;
             case "send":
                 return Send(words[1], words.Length > 2 ? words[2] : null);
+            case "password":
+                // The cheat system's entry, which lies outside the game's code, asks for the password.
+                GameObject.Find("MasterCanvas").GetComponentsInChildren<PasswordConfirmTip>(true)[0]
+                    .Initializ(words[1], () => Debug.Log("password accepted"));
+                return null;
             case "state":
                 return State();
             case "quit":
                 EngineLoop.Quit();
-                PlayerPrefs.Save();
                 return "saved";
             default:
                 return "unknown command: " + words[0];
@@ -204,8 +208,15 @@ public class GameHost
         switch (message)
         {
             case "UI_UPGRADES":
-                Messenger<UpgradeData.UpgradeDataType>.Broadcast(DLEvents.UI_UPGRADES, (UpgradeData.UpgradeDataType)Enum.Parse(typeof(UpgradeData.UpgradeDataType), argument));
-                return null;
+                // The upgrade panel pays the price from the gold and raises the saved level first.
+                UpgradeData.UpgradeDataType type = (UpgradeData.UpgradeDataType)Enum.Parse(typeof(UpgradeData.UpgradeDataType), argument);
+                uint price = GameSettings.UPGRADE_PRICE(type);
+                if (SaveData.GOLD.GetGold() < price)
+                    return "not enough gold: " + type + " costs " + price;
+                SaveData.GOLD.CutGold(price, true, true);
+                SaveData.SetInt("UPGRADES_LEVEL_" + (int)type, SaveData.GET_UPGRADES_LEVEL(type) + 1);
+                Messenger<UpgradeData.UpgradeDataType>.Broadcast(DLEvents.UI_UPGRADES, type);
+                return type + " level " + SaveData.GET_UPGRADES_LEVEL(type) + " for " + price + " gold";
             case "UI_FLUSH_CARD_SHOP":
                 Messenger.Broadcast(DLEvents.UI_FLUSH_CARD_SHOP);
                 return null;
@@ -233,6 +244,9 @@ public class GameHost
             sb.AppendLine("enemies " + gm.MissionManager.enemyList.Count);
         }
         sb.AppendLine("panels: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<UIElement>().Where(e => e.isVisible).Select(e => e.elementName)));
+        GameObject passwordTip = GameObject.Find("Password_Tip");
+        if (passwordTip != null)
+            sb.AppendLine("password tip: " + passwordTip.GetComponent<Text>().text);
         sb.Append("boosts: auto-merge " + SaveData.ADS_AUTO_MERGE_TIME.VALUE + " s, speed " + SaveData.ADS_DOUBLE_GAME_SPEED_TIME.VALUE
             + " s, attack " + SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE + " s, coin " + SaveData.ADS_DOUBLE_COIN_TIME.VALUE + " s");
         return sb.ToString();

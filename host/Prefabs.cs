@@ -24,7 +24,11 @@ static class Prefabs
 
             Resources.Register(GameSettings.RES_DROP_POINT_EFFECT, Particle(GameSettings.RES_DROP_POINT_EFFECT, "Rings"));
             Resources.Register(GameSettings.RES_NO_GRID_TIP_EFFECT, Particle(GameSettings.RES_NO_GRID_TIP_EFFECT));
-            Resources.Register(GameSettings.RES_ENEMY_EXPLOSION, Particle(GameSettings.RES_ENEMY_EXPLOSION));
+            GameObject explosion = Particle(GameSettings.RES_ENEMY_EXPLOSION);
+            // A one-shot effect: it plays once, then the stop action the game sets destroys it.
+            ParticleSystem.MainModule explosionMain = explosion.GetComponent<ParticleSystem>().main;
+            explosionMain.loop = false;
+            Resources.Register(GameSettings.RES_ENEMY_EXPLOSION, explosion);
             Resources.Register(GameSettings.RES_ASHCAN_TIP, Particle(GameSettings.RES_ASHCAN_TIP));
             Resources.Register(GameSettings.RES_TURRET_LOCK, Make.Obj(GameSettings.RES_TURRET_LOCK, null, typeof(MeshRenderer)));
             Resources.Register(GameSettings.RES_MERGE_LOCK, Make.Obj(GameSettings.RES_MERGE_LOCK, null, typeof(MeshRenderer)));

@@ -126,6 +126,8 @@ public class JobTests1
         host.Run(4);
         Assert.Equal(10, Kills);
         Assert.Equal(20u + 2u * 10u, SaveData.GOLD.GetGold());
+        // Each explosion plays once and is gone.
+        Assert.DoesNotContain(GameManager.Instance.BulletContainer.GetComponentsInChildren<ParticleSystem>(), p => p.name.StartsWith(GameSettings.RES_ENEMY_EXPLOSION));
     }
 
     // Job 5
@@ -252,19 +254,32 @@ public class JobTests1
             SaveMerge(0, 1);
             SaveMerge(1, 2, CubeSetting.ColorType.red);
             SaveMerge(2, 5);
+            SaveData.GOLD.AddGold(100, false, false);
         });
         Cube high = host.MergeCell(2).Cube;
+        uint gold = SaveData.GOLD.GetGold();
+        uint price = GameSettings.UPGRADE_PRICE(UpgradeData.UpgradeDataType.CubeCrater);
 
-        SaveData.SetInt("UPGRADES_LEVEL_" + (int)UpgradeData.UpgradeDataType.CubeCrater, 3);
-        Messenger<UpgradeData.UpgradeDataType>.Broadcast(DLEvents.UI_UPGRADES, UpgradeData.UpgradeDataType.CubeCrater);
+        Assert.Equal("CubeCrater level 2 for " + price + " gold", host.Execute("send UI_UPGRADES CubeCrater"));
+        uint secondPrice = GameSettings.UPGRADE_PRICE(UpgradeData.UpgradeDataType.CubeCrater);
+        Assert.True(secondPrice > price);
+        host.Execute("send UI_UPGRADES CubeCrater");
         host.Run(1);
 
+        Assert.Equal(gold - price - secondPrice, SaveData.GOLD.GetGold());
+        Assert.Equal(3, SaveData.GET_UPGRADES_LEVEL(UpgradeData.UpgradeDataType.CubeCrater));
         Assert.Equal(3, Level(host.MergeCell(0)));
         Assert.Equal(3, Level(host.MergeCell(1)));
         Assert.Equal(CubeSetting.ColorType.red, host.MergeCell(1).Cube.ColorType);
         Assert.Same(high, host.MergeCell(2).Cube);
         Assert.Equal(3, SaveData.CONTAINER_CUBE_DATA_LOAD(SaveData.CONTAINER_DATA_TYPE.MERGE, 0).Item2);
         Assert.Equal(3, GameManager.Instance.CubeManager.GetCubeNum());
+
+        // Too little gold: nothing is paid or raised.
+        gold = SaveData.GOLD.GetGold();
+        Assert.StartsWith("not enough gold", host.Execute("send UI_UPGRADES CubeCrater"));
+        Assert.Equal(gold, SaveData.GOLD.GetGold());
+        Assert.Equal(3, SaveData.GET_UPGRADES_LEVEL(UpgradeData.UpgradeDataType.CubeCrater));
     }
 
     // Job 9

@@ -112,6 +112,9 @@ public class LaterJobPremiumBonusTests
         Assert.True(TestGame.Shown("PremiumBonus_Window"));
         Messenger<bool>.Broadcast(DLEvents.UI_PREMIUM_USER, true);
         Assert.Equal(100, SaveData.GEM.VALUE);
+        host.Execute("click CloseButton");
+        Assert.False(TestGame.Shown("PremiumBonus_Window"));
+        Assert.Equal(1f, Time.timeScale);
         host.Execute("quit");
 
         TestGame.Start(prefs, null, 4f);
@@ -183,9 +186,9 @@ public class LaterJobPasswordTests
     public void EmptyWrongAndRightPassword()
     {
         GameHost host = TestGame.StartPlaying();
-        PasswordConfirmTip tip = GameObject.Find("MasterCanvas").transform.Find("PasswordTip").GetComponent<PasswordConfirmTip>();
-        int confirmed = 0;
-        tip.Initializ("1234", () => confirmed++);
+        List<string> log = TestGame.CaptureLog();
+        host.Execute("password 1234");
+        GameObject tip = GameObject.Find("PasswordTip");
         Text text = GameObject.Find("Password_Tip").GetComponent<Text>();
 
         host.Execute("click Password_Confirm");
@@ -193,11 +196,11 @@ public class LaterJobPasswordTests
         host.Execute("type Password_Input 12");
         host.Execute("click Password_Confirm");
         Assert.Equal("Password is wrong.", text.text);
-        Assert.Equal(0, confirmed);
+        Assert.DoesNotContain("password accepted", log);
         host.Execute("type Password_Input 1234");
         host.Execute("click Password_Confirm");
-        Assert.Equal(1, confirmed);
-        Assert.False(tip.gameObject.activeSelf);
+        Assert.Single(log, "password accepted");
+        Assert.Null(GameObject.Find("PasswordTip"));
         Assert.Equal("", text.text);
     }
 }
@@ -214,6 +217,8 @@ public class LaterJobPauseTests
         var blur = Camera.main.GetComponent<LeTai.Asset.TranslucentImage.TranslucentImageSource>();
         float speed = Time.timeScale;
 
+        // A second show of an open window changes nothing.
+        host.Execute("click ShopButton");
         host.Execute("click ShopButton");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(blur.enabled);
@@ -229,17 +234,13 @@ public class LaterJobPauseTests
     }
 
     [Fact]
-    public void WindowWithHideBuyCubeButtonHidesItWhileOpen()
+    public void ShopAndCardsWindowsHideTheBuyButtonWhileOpen()
     {
         GameHost host = TestGame.StartPlaying();
-        UIElement shop = UIManager.GetUiElements("Shop_Window", "Popup")[0];
-        typeof(PauseGameWhenOpenWindow).GetField("hideBuyCubeButton", BindingFlags.Instance | BindingFlags.NonPublic)
-            .SetValue(shop.GetComponent<PauseGameWhenOpenWindow>(), true);
         host.Execute("click ShopButton");
-        host.Run(0.1f);
-        Assert.Null(GameObject.Find("BuyCubeButton"));
+        Assert.Equal("no active object named BuyCubeButton", host.Execute("click BuyCubeButton"));
         host.Execute("click Shop_Close");
-        Assert.NotNull(GameObject.Find("BuyCubeButton"));
+        Assert.Equal("clicked BuyCubeButton", host.Execute("click BuyCubeButton"));
     }
 }
 
@@ -425,14 +426,13 @@ public class LaterJobSmallComponentTests
 public class LaterJobRemoteSettingsTests
 {
     [Fact]
-    public void FailedUpdateSchedulesTheNextInSixtySeconds()
+    public void StartUpdateFailsAndRetriesEverySixtySeconds()
     {
-        GameHost host = TestGame.StartPlaying();
         List<string> log = TestGame.CaptureLog();
-        RemoteSettings.ForceUpdate();
+        GameHost host = TestGame.StartPlaying(seconds: 1f);
         Assert.Equal(new[] { "DLAC +++++ RemoteSettings Was Updated From Server: False",
-            "DLAC +++++ RemoteSettings Updated, Next Update Interval: 60 Seconds." }, log);
-        host.Run(59.5f);
+            "DLAC +++++ RemoteSettings Updated, Next Update Interval: 60 Seconds." }, log.Where(l => l.Contains("RemoteSettings")));
+        host.Run(58.5f);
         Assert.Equal(2, log.Count(l => l.StartsWith("DLAC +++++ RemoteSettings")));
         host.Run(1f);
         Assert.Equal(4, log.Count(l => l.StartsWith("DLAC +++++ RemoteSettings")));

@@ -31,17 +31,20 @@ namespace DoozyUI
         }
 
         // There is no animation: the object is activated and the in-animation events follow at once.
+        // Showing a shown element changes nothing.
         public void Show(bool instantAction)
         {
+            if (isVisible) return;
             gameObject.SetActive(true);
             isVisible = true;
             OnInAnimationsStart.Invoke();
             OnInAnimationsFinish.Invoke();
         }
 
-        // The out-animation events, then the object is deactivated.
+        // The out-animation events, then the object is deactivated; hiding a hidden element changes nothing.
         public void Hide(bool instantAction)
         {
+            if (!isVisible) return;
             OnOutAnimationsStart.Invoke();
             OnOutAnimationsFinish.Invoke();
             isVisible = false;

@@ -52,6 +52,7 @@ namespace UnityEngine
                     Call(c, c.m_Info.Start, null);
                 }
             }
+            RemoteSettings.FetchOnce();
 
             s_FixedAccum += Time.deltaTime;
             float frameDelta = Time.deltaTime;
@@ -81,12 +82,6 @@ namespace UnityEngine
                 s_PendingDestroy.Clear();
                 foreach (Object o in list) Object.DestroyNow(o);
             }
-        }
-
-        public static void Run(float seconds, float dt = 1f / 60f)
-        {
-            int frames = (int)Math.Ceiling(seconds / dt - 1e-4);
-            for (int i = 0; i < frames; i++) Frame(dt);
         }
 
         static void Pass(Func<LifeInfo, MethodInfo> method)
@@ -148,6 +143,7 @@ namespace UnityEngine
             s_PendingDestroy.Clear();
             s_Coroutines.Clear();
             s_FixedAccum = 0;
+            RemoteSettings.s_Fetched = false;
             SceneManagement.SceneManager.Init();
             Resources.s_Assets.Clear();
             Time.Reset();

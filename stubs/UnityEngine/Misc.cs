@@ -114,8 +114,17 @@ namespace UnityEngine
     public static class RemoteSettings
     {
         public static event Action<bool, bool, int> Completed;
+        internal static bool s_Fetched;
 
         public static void ForceUpdate() { Completed?.Invoke(false, false, 0); }
+
+        // Unity's own fetch at the start of a session, once the game has subscribed: there is no server.
+        internal static void FetchOnce()
+        {
+            if (s_Fetched || Completed == null) return;
+            s_Fetched = true;
+            ForceUpdate();
+        }
         public static bool HasKey(string key) { return false; }
         public static int GetInt(string key, int defaultValue = 0) { return defaultValue; }
     }
