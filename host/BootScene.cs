@@ -144,6 +144,7 @@ static class BootScene
         Make.UI("UIBattle", canvas, typeof(UIBattle));
         UIMainButtons buttons = Make.UI<UIMainButtons>("MainButtons", canvas);
         buttons.buyCubeButton = NamedButton("BuyCubeButton", buttons.transform);
+        buttons.bossFightButton = NamedButton("BossFightButton", buttons.transform);
         // Buttons whose on-click list in the scene opens a window.
         NamedButton("ShopButton", buttons.transform).onClick.AddListener(() => UIManager.ShowUiElement("Shop_Window", Popup));
         NamedButton("CardsButton", buttons.transform).onClick.AddListener(() => UIManager.ShowUiElement("Cards_Window", Popup));

@@ -82,7 +82,6 @@ public class TutorialController : DLSingleton<TutorialController>
             case TutorialPhase.UPGRADE_TURRET:
             case TutorialPhase.UPGRADE_CRYSTAL:
             case TutorialPhase.TIMEMACHINE:
-            case TutorialPhase.CARDS:
                 NextPhase();
                 return;
             case TutorialPhase.FINISHED:
@@ -128,6 +127,7 @@ public class TutorialController : DLSingleton<TutorialController>
             case TutorialPhase.MOVE_TURRET: return "Tutorial/MoveTurret";
             case TutorialPhase.ATTACK_X2_ADS: return "Tutorial/AttackX2Ads";
             case TutorialPhase.AUTO_MERGE: return "Tutorial/AutoMerge";
+            case TutorialPhase.CARDS: return "Tutorial/Cards";
             case TutorialPhase.CUBE_SELLING: return "Tutorial/CubeSelling";
         }
         return "Tutorial/" + phase;
@@ -145,6 +145,7 @@ public class TutorialController : DLSingleton<TutorialController>
         Messenger<string, object, object>.AddListener(TutorialEvents.SIMPLE_TRIGGER, SimpleTrigger_Listener);
         Messenger<string>.AddListener(TutorialEvents.BUTTON_CLICKED, ButtonClicked_Listener);
         Messenger<Cube>.AddListener(TutorialEvents.CUBE_SOLD, CubeSold_Listener);
+        Messenger<string, GameObject>.AddListener(TutorialEvents.PANEL_OPENED, PanelOpened_Listener);
     }
 
     void RemoveListeners()
@@ -159,6 +160,7 @@ public class TutorialController : DLSingleton<TutorialController>
         Messenger<string, object, object>.RemoveListener(TutorialEvents.SIMPLE_TRIGGER, SimpleTrigger_Listener);
         Messenger<string>.RemoveListener(TutorialEvents.BUTTON_CLICKED, ButtonClicked_Listener);
         Messenger<Cube>.RemoveListener(TutorialEvents.CUBE_SOLD, CubeSold_Listener);
+        Messenger<string, GameObject>.RemoveListener(TutorialEvents.PANEL_OPENED, PanelOpened_Listener);
     }
 
     protected override void OnDestroy()
@@ -217,6 +219,12 @@ public class TutorialController : DLSingleton<TutorialController>
             UICaller.HIDE_AUTO_MERGE_ADS();
             NextPhase();
         }
+    }
+
+    void PanelOpened_Listener(string panel, GameObject window)
+    {
+        if (SaveData.TUTORIAL_PHASE.VALUE == TutorialPhase.CARDS && null != window.GetComponent<DLFramework.UICards>())
+            NextPhase();
     }
 
     void CubeSold_Listener(Cube cube)

@@ -3,7 +3,8 @@ using UnityEngine.UI;
 using DoozyUI;
 
 /// <summary>
-/// The main buttons; the buy-cube button buys a cube of the CubeCrater level.
+/// The main buttons; the buy-cube button buys a cube of the CubeCrater level, the boss button
+/// starts the boss fight while one is pending.
 /// </summary>
 public class UIMainButtons : MonoBehaviour
 {
@@ -13,17 +14,36 @@ public class UIMainButtons : MonoBehaviour
     }
 
     public Button buyCubeButton;
+    public Button bossFightButton;
 
     void OnEnable()
     {
         buyCubeButton.onClick.AddListener(OnClickedBuyCubeButton);
+        bossFightButton.onClick.AddListener(OnClickedBossFightButton);
         Messenger<bool>.AddListener(DLEvents.UI_SWITCH_BUY_CUBE_BUTTON, SwitchBuyCubeButton_Listener);
+        Messenger<string, object, object>.AddListener(TutorialEvents.SIMPLE_TRIGGER, SimpleTrigger_Listener);
+        bossFightButton.gameObject.SetActive(SaveData.READY_TO_FIGHT_BOSS.VALUE);
     }
 
     void OnDisable()
     {
         buyCubeButton.onClick.RemoveListener(OnClickedBuyCubeButton);
+        bossFightButton.onClick.RemoveListener(OnClickedBossFightButton);
         Messenger<bool>.RemoveListener(DLEvents.UI_SWITCH_BUY_CUBE_BUTTON, SwitchBuyCubeButton_Listener);
+        Messenger<string, object, object>.RemoveListener(TutorialEvents.SIMPLE_TRIGGER, SimpleTrigger_Listener);
+    }
+
+    // A lost boss fight, and each win on the level before it, offers the boss challenge.
+    void SimpleTrigger_Listener(string trigger, object arg1, object arg2)
+    {
+        if (trigger == TutorialEvents.TRIGGER_BOSS_CHALLENGE_READY)
+            bossFightButton.gameObject.SetActive(SaveData.READY_TO_FIGHT_BOSS.VALUE);
+    }
+
+    void OnClickedBossFightButton()
+    {
+        bossFightButton.gameObject.SetActive(false);
+        DLSingleton<GameManager>.Instance.MissionManager.BossFight();
     }
 
     void SwitchBuyCubeButton_Listener(bool show)

@@ -87,6 +87,35 @@ public class JobTests1
         Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
     }
 
+    // Job 2
+    [Fact]
+    public void LostBossFightOffersTheChallengeUntilTheBossIsBeaten()
+    {
+        GameHost host = TestGame.StartPlaying(10);
+        int offers = 0;
+        Messenger<string, object, object>.AddListener("simple-trigger", (trigger, a, b) => offers += trigger == "boss-ready-cha" ? 1 : 0);
+        Assert.Equal("no active object named BossFightButton", host.Execute("click BossFightButton"));
+        TestGame.RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE != 10, 60);
+        Assert.Equal(9, SaveData.MISSION_LEVEL.VALUE);
+        Assert.NotNull(GameObject.Find("BossFightButton"));
+
+        // A win before the boss keeps the level and the challenge.
+        GameManager.Instance.CubeManager.AddCube(12, true, CubeSetting.ColorType.yellow, host.TurretCell(0));
+        TestGame.RunUntil(host, () => offers == 2, 60);
+        Assert.Equal(2, offers);
+        Assert.Equal(9, SaveData.MISSION_LEVEL.VALUE);
+        Assert.NotNull(GameObject.Find("BossFightButton"));
+
+        Assert.Equal("clicked BossFightButton", host.Execute("click BossFightButton"));
+        Assert.Equal(10, SaveData.MISSION_LEVEL.VALUE);
+        Assert.Null(GameObject.Find("BossFightButton"));
+        TestGame.RunUntil(host, () => GameManager.Instance.MissionManager.enemyList.Any(e => e.IsBoss), 10);
+        TestGame.RunUntil(host, () => SaveData.MISSION_LEVEL.VALUE != 10, 90);
+        Assert.Equal(11, SaveData.MISSION_LEVEL.VALUE);
+        Assert.False(SaveData.READY_TO_FIGHT_BOSS.VALUE);
+        Assert.Null(GameObject.Find("BossFightButton"));
+    }
+
     // Job 3
     [Fact]
     public void TurretShootsTheEnemyInRange()

@@ -306,6 +306,29 @@ public class LaterJobTutorialTests
     }
 }
 
+public class LaterJobTutorialCardsTests
+{
+    [Fact]
+    public void CardsPhaseFollowsAutoMergeAndEndsWhenTheCardsWindowOpens()
+    {
+        GameHost host = TestGame.Start(() => SaveData.TUTORIAL_PHASE.VALUE = TutorialPhase.AUTO_MERGE);
+        host.Execute("click ConfirmButton");
+        host.Execute("click AutoMergeToggle");
+        host.Execute("click AutoMerge_WatchAd");
+        host.Run(0.5f);
+        Assert.Equal(TutorialPhase.CARDS, SaveData.TUTORIAL_PHASE.VALUE);
+        Assert.Equal(I2.Loc.LocalizationManager.GetTranslation("Tutorial/Cards"), GameObject.Find("TipText").GetComponent<Text>().text);
+
+        host.Execute("click ConfirmButton");
+        host.Execute("click ShopButton");
+        host.Execute("click Shop_Close");
+        Assert.Equal(TutorialPhase.CARDS, SaveData.TUTORIAL_PHASE.VALUE);
+        host.Execute("click CardsButton");
+        host.Run(0.5f);
+        Assert.Equal(TutorialPhase.CUBE_SELLING, SaveData.TUTORIAL_PHASE.VALUE);
+    }
+}
+
 public class LaterJobAchievementTests
 {
     [Fact]
