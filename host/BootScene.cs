@@ -45,7 +45,7 @@ static class BootScene
         Make.Obj("AchievementController", r, typeof(AchievementController));
         Make.Obj("AudioController", r, typeof(AudioController));
         Make.Obj("RuntimeConsole", r, typeof(RuntimeConsole));
-        Make.Comp<TutorialController>("TutorialController", r).TutorialEnabled = true;
+        Make.Comp<TutorialController>("TutorialController", r);
         VideoEffects(r);
         Make.Obj("EventSystem", r, typeof(EventSystem));
 

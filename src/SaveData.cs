@@ -329,7 +329,7 @@ public static class SaveData
     #region PlayerPrefs by type
 
     /// <summary>
-    /// int, float and string as PlayerPrefs has them; bool as an int 0/1; long as a string.
+    /// int as PlayerPrefs has it; bool as an int 0/1; long as a string.
     /// </summary>
     internal static T Read<T>(string key, T defaultValue)
     {
@@ -341,12 +341,8 @@ public static class SaveData
             value = PlayerPrefs.GetInt(key, 0);
         else if (typeof(T) == typeof(bool))
             value = PlayerPrefs.GetInt(key, 0) != 0;
-        else if (typeof(T) == typeof(float))
-            value = PlayerPrefs.GetFloat(key, 0f);
-        else if (typeof(T) == typeof(long))
-            value = long.Parse(PlayerPrefs.GetString(key, "0"));
         else
-            value = PlayerPrefs.GetString(key, "");
+            value = long.Parse(PlayerPrefs.GetString(key, "0"));
         return (T)value;
     }
 
@@ -357,12 +353,8 @@ public static class SaveData
             PlayerPrefs.SetInt(key, (int)v);
         else if (v is bool)
             PlayerPrefs.SetInt(key, (bool)v ? 1 : 0);
-        else if (v is float)
-            PlayerPrefs.SetFloat(key, (float)v);
-        else if (v is long)
-            PlayerPrefs.SetString(key, ((long)v).ToString());
         else
-            PlayerPrefs.SetString(key, (string)v);
+            PlayerPrefs.SetString(key, ((long)v).ToString());
     }
 
     #endregion

@@ -125,13 +125,18 @@ public class JobTests1
         Assert.NotNull(turret.Turret);
         Quaternion start = turret.transform.rotation;
         List<Enemy> hit = new List<Enemy>();
-        Messenger<Enemy, double, CubeSetting.ColorType, bool>.AddListener(DLEvents.UI_HIT_ENEMY, (e, v, c, crit) => hit.Add(e));
+        bool barShown = false;
+        Messenger<Enemy, double, CubeSetting.ColorType, bool>.AddListener(DLEvents.UI_HIT_ENEMY, (e, v, c, crit) =>
+        {
+            hit.Add(e);
+            barShown = e.lifeBarContainer.lifeBar.gameObject.activeInHierarchy;
+        });
 
         TestGame.RunUntil(host, () => hit.Count > 0, 10);
 
         Assert.NotEmpty(hit);
         Assert.True(hit[0].CurrentLife < hit[0].MaxLife);
-        Assert.True(hit[0].lifeBarContainer.lifeBar.gameObject.activeSelf);
+        Assert.True(barShown);
         Assert.True(GameManager.Instance.BulletContainer.childCount > 0);
         Assert.NotEqual(start, turret.transform.rotation);
         host.Run(3);

@@ -142,7 +142,7 @@ public class LaterJobConsoleTests
             host.Execute("console 双倍金币时间增加： +600");
         Assert.Equal(1200, SaveData.ADS_DOUBLE_COIN_TIME.VALUE);
         host.Execute("console 天气：下雪 true");
-        Assert.True(VideoEffectManager.Instance.snow.activeSelf);
+        Assert.True(VideoEffectManager.Instance.snow.activeInHierarchy);
         host.Execute("console 开关阴影 false");
         Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
         host.Execute("console 显示地图 false");
@@ -176,7 +176,7 @@ public class LaterJobLevelReloadTests
         Assert.Equal(3, host.MergeCell(2).Cube.CubeLevel);
         Assert.Equal(2, host.TurretCell(0).Cube.CubeLevel);
         Assert.Equal(2, GameManager.Instance.CubeManager.cubeList.Count);
-        Assert.Single(GameObject.FindGameObjectsWithTag(GameSettings.TAG_CONTAINER_ON_MERGE));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.gameObject.tag == GameSettings.TAG_CONTAINER_ON_MERGE);
     }
 }
 
@@ -436,7 +436,8 @@ public class LaterJobSmallComponentTests
         host.Run(1.75f);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.InRange(TestGame.Field<float>(GameObject.FindGameObjectWithTag("UICamera").GetComponent<ShowFPS_OnGUI>(), "m_FPS"), 59f, 61f);
-        Assert.InRange(VideoEffectManager.Instance.portal.transform.eulerAngles.y, 180f, 200f);
+        // About 185 degrees round the y axis: facing back.
+        Assert.InRange((VideoEffectManager.Instance.portal.transform.rotation * Vector3.forward).z, -1.01f, -0.94f);
 
         EnemyLifeBar bar = UnityEngine.Object.FindObjectsOfType<EnemyLifeBar>().First(b => b.followObject != null);
         float x = bar.transform.localPosition.x, enemyX = bar.followObject.transform.position.x;

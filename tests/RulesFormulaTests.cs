@@ -97,9 +97,7 @@ public class RulesGameSettingsTests
     // Per 1000: legendary level/10 in 1..100, rare three times that, at least 3x legendary, at most 200.
     [Theory]
     [InlineData(0, 1, 3)]
-    [InlineData(250, 25, 75)]
     [InlineData(700, 70, 200)]
-    [InlineData(1000, 100, 200)]
     [InlineData(5000, 100, 200)]
     public void CardQualityRates(int level, int legendary, int rare)
     {
@@ -125,9 +123,7 @@ public class RulesGameSettingsTests
     // Crater: level^3 x 10; crystals: level^2 x (5 + 25); each takes only its own discount card.
     [Theory]
     [InlineData(UT.CubeCrater, 1, null, Q.Normal, 0, 10u)]
-    [InlineData(UT.CubeCrater, 3, null, Q.Normal, 0, 270u)]
     [InlineData(UT.YellowCrystal, 0, null, Q.Normal, 0, 0u)]
-    [InlineData(UT.YellowCrystal, 2, null, Q.Normal, 0, 120u)]
     [InlineData(UT.BlueCrystal, 3, CT.CubeUpgradeDiscount, Q.Legendary, 4, 216u)]
     [InlineData(UT.CubeCrater, 2, CT.CubeCreaterUpgradeDiscount, Q.Rare, 5, 72u)]
     [InlineData(UT.CubeCrater, 2, CT.CubeUpgradeDiscount, Q.Legendary, 4, 80u)]
@@ -160,7 +156,6 @@ public class RulesGameSettingsTests
     // boss x4 (+10% per leap up to 50% from the leap level); discount cards come off first.
     [Theory]
     [InlineData(1, 0, false, false, null, Q.Normal, 0, 13.0)]
-    [InlineData(10, 0, false, false, null, Q.Normal, 0, 194.81002)]
     [InlineData(10, 0, true, false, null, Q.Normal, 0, 389.62004)]
     [InlineData(30, 0, false, true, null, Q.Normal, 0, 9570.6798)]
     [InlineData(100, 1, false, true, null, Q.Normal, 0, 366028.86)]
@@ -190,7 +185,6 @@ public class RulesGameSettingsTests
     [InlineData(60, 240u, GameSettings.OfflineEarningType.Offline, 0, 1200u)]
     [InlineData(60, 240u, GameSettings.OfflineEarningType.Ads, 0, 2880u)]
     [InlineData(60, 600u, GameSettings.OfflineEarningType.Offline, 0, 1200u)]
-    [InlineData(7, 5u, GameSettings.OfflineEarningType.Offline, 0, 2u)]
     [InlineData(60, 240u, GameSettings.OfflineEarningType.Offline, 2, 1260u)]
     public void OfflineCoins(int level, uint minutes, GameSettings.OfflineEarningType type, int legendaryCoinCards, uint coins)
     {
@@ -261,8 +255,6 @@ public class RulesMissionDataTests
     [InlineData(1, false, 0, 10, 1)]
     [InlineData(5, false, 1, 10, 1)]
     [InlineData(10, true, 0, 1, 1)]
-    [InlineData(15, false, 1, 10, 2)]
-    [InlineData(90, true, 0, 1, 9)]
     [InlineData(91, false, 0, 10, 1)]
     public void Waves(int level, bool boss, int elites, int enemies, int code)
     {

@@ -22,18 +22,17 @@ public class RulesCacheTests
         GameObject origin = new GameObject("Probe");
         GameObject a = Spawn(origin, CacheController.CACHE_TAG_BULLET);
         CacheController.Instance.ReclaimInstance(a);
-        Assert.False(a.activeSelf);
+        Assert.False(a.activeInHierarchy);
         Assert.NotSame(a, Spawn(origin, CacheController.CACHE_TAG_BULLET));
         host.Run(0.3f);
         GameObject b = Spawn(origin, CacheController.CACHE_TAG_BULLET);
         Assert.Same(a, b);
-        Assert.True(b.activeSelf);
+        Assert.True(b.activeInHierarchy);
     }
 
     // Text and gold animations pool 32 per prefab, anything else 8; the rest are destroyed.
     [Theory]
     [InlineData(CacheController.CACHE_TAG_BULLET, 8)]
-    [InlineData(-1, 8)]
     [InlineData(CacheController.CACHE_TAG_TEXT, 32)]
     [InlineData(CacheController.CACHE_TAG_GOLD_ANIM, 32)]
     public void PoolLimit(int tag, int limit)

@@ -15,7 +15,6 @@ namespace Pathfinding
     {
         public float maxSpeed = 1;
         public bool canMove = true;
-        public float endReachedDistance = 0.2f;
         public bool reachedEndOfPath;
 
         float IAstarAI.maxSpeed { get { return maxSpeed; } set { maxSpeed = value; } }
@@ -33,7 +32,7 @@ namespace Pathfinding
                 float step = maxSpeed * Time.deltaTime;
                 transform.position = toTarget.magnitude <= step ? target : transform.position + toTarget.normalized * step;
             }
-            reachedEndOfPath = Vector3.Distance(transform.position, target) <= endReachedDistance;
+            reachedEndOfPath = Vector3.Distance(transform.position, target) <= 0.2f;
         }
     }
 

@@ -144,22 +144,11 @@ namespace DG.Tweening
         }
     }
 
-    // An animation set up in the editor; what it animates is not in the code, so it only holds its state.
+    // An animation set up in the editor; what it animates is not in the code, so calls to it do nothing here.
     public class DOTweenAnimation : MonoBehaviour
     {
-        public bool isPlaying;
-        public bool isComplete;
+        public void DOComplete() { }
 
-        public void DOComplete()
-        {
-            isPlaying = false;
-            isComplete = true;
-        }
-
-        public void DORestart()
-        {
-            isPlaying = true;
-            isComplete = false;
-        }
+        public void DORestart() { }
     }
 }

@@ -57,7 +57,8 @@ namespace DG.Tweening
             get { return loops >= 0 && completedLoops >= Math.Max(loops, 1); }
         }
 
-        internal void Call(TweenCallback callback)
+        // Runs a callback of the game's; an exception is logged and the tween goes on.
+        internal static void Call(TweenCallback callback)
         {
             if (callback == null) return;
             try
@@ -68,6 +69,18 @@ namespace DG.Tweening
             {
                 Debug.LogException(e);
             }
+        }
+
+        // The last loop has ended: OnUpdate, OnStepComplete, OnComplete, stopping if one kills the tween.
+        // Returns the time left over, or -1 once killed.
+        internal float Finish(float over)
+        {
+            Call(onUpdate);
+            if (!active) return -1f;
+            Call(onStepComplete);
+            if (!active) return -1f;
+            Call(onComplete);
+            return over;
         }
 
         internal void DoKill(bool complete)
@@ -92,29 +105,14 @@ namespace DG.Tweening
             if (apply == null) return;
             float t = duration > 0 ? position / duration : 1f;
             if (loopType == LoopType.Yoyo && loopIndex % 2 == 1) t = 1f - t;
-            try
-            {
-                apply(EaseCurve.Evaluate(ease, t));
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            Call(() => apply(EaseCurve.Evaluate(ease, t)));
         }
 
         void Start()
         {
             if (started) return;
             started = true;
-            if (startup == null) return;
-            try
-            {
-                startup();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            if (startup != null) Call(() => startup());
         }
 
         internal override float Advance(float dt)
@@ -136,12 +134,7 @@ namespace DG.Tweening
                 if (IsLastLoop)
                 {
                     elapsed = duration;
-                    Call(onUpdate);
-                    if (!active) return -1f;
-                    Call(onStepComplete);
-                    if (!active) return -1f;
-                    Call(onComplete);
-                    return over;
+                    return Finish(over);
                 }
                 elapsed = over;
                 Call(onStepComplete);
@@ -209,15 +202,7 @@ namespace DG.Tweening
                     continue;
                 }
                 completedLoops++;
-                if (IsLastLoop)
-                {
-                    Call(onUpdate);
-                    if (!active) return -1f;
-                    Call(onStepComplete);
-                    if (!active) return -1f;
-                    Call(onComplete);
-                    return dt;
-                }
+                if (IsLastLoop) return Finish(dt);
                 Call(onStepComplete);
                 if (!active) return -1f;
                 Rewind();

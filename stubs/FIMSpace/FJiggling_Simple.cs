@@ -1,4 +1,4 @@
-// Stand-in for FIMSpace Jiggling (FIMSpace.Jiggling): the jiggle settings and its started state (no animation).
+// Stand-in for FIMSpace Jiggling (FIMSpace.Jiggling): the jiggle settings (no animation).
 using UnityEngine;
 
 namespace FIMSpace.Jiggling
@@ -11,11 +11,7 @@ namespace FIMSpace.Jiggling
         public float ConstantJiggleValue = 0f;
         public Vector3 RotationAxesMultiplier = Vector3.one;
         public Vector3 ScaleAxesMultiplier = Vector3.one;
-        public bool jiggling;
 
-        public void StartJiggle()
-        {
-            jiggling = true;
-        }
+        public void StartJiggle() { }
     }
 }

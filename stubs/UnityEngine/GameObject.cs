@@ -54,7 +54,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
-        public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy { get { return m_Hier; } }
         public SceneManagement.Scene scene { get { return new SceneManagement.Scene(transform.root.gameObject.m_SceneHandle); } }
 
@@ -149,12 +148,6 @@ namespace UnityEngine
         {
             foreach (Component c in m_Components) if (c is T t) return t;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_Components) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -252,9 +245,5 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return s_Live.FindAll(go => go.m_Hier && go.m_Tag == tag).ToArray();
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, int> s_Ints = new Dictionary<string, int>();
-        static readonly Dictionary<string, float> s_Floats = new Dictionary<string, float>();
         static readonly Dictionary<string, string> s_Strings = new Dictionary<string, string>();
         static string s_FilePath;
 
@@ -23,11 +22,10 @@ namespace UnityEngine
             set
             {
                 s_FilePath = value;
-                s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear();
+                s_Ints.Clear(); s_Strings.Clear();
                 if (value == null || !File.Exists(value)) return;
                 JsonNode root = JsonNode.Parse(File.ReadAllText(value));
                 foreach (var p in root["ints"].AsObject()) s_Ints[p.Key] = p.Value.GetValue<int>();
-                foreach (var p in root["floats"].AsObject()) s_Floats[p.Key] = p.Value.GetValue<float>();
                 foreach (var p in root["strings"].AsObject()) s_Strings[p.Key] = p.Value.GetValue<string>();
             }
         }
@@ -38,23 +36,20 @@ namespace UnityEngine
             var root = new JsonObject
             {
                 ["ints"] = JsonSerializer.SerializeToNode(s_Ints),
-                ["floats"] = JsonSerializer.SerializeToNode(s_Floats),
                 ["strings"] = JsonSerializer.SerializeToNode(s_Strings)
             };
             File.WriteAllText(s_FilePath, root.ToJsonString());
         }
 
-        static void Remove(string key) { s_Ints.Remove(key); s_Floats.Remove(key); s_Strings.Remove(key); }
+        static void Remove(string key) { s_Ints.Remove(key); s_Strings.Remove(key); }
 
         public static void SetInt(string key, int value) { Remove(key); s_Ints[key] = value; }
-        public static void SetFloat(string key, float value) { Remove(key); s_Floats[key] = value; }
         public static void SetString(string key, string value) { Remove(key); s_Strings[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return s_Ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return s_Floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return s_Strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key); }
+        public static bool HasKey(string key) { return s_Ints.ContainsKey(key) || s_Strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Remove(key); }
-        public static void DeleteAll() { s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear(); }
+        public static void DeleteAll() { s_Ints.Clear(); s_Strings.Clear(); }
     }
 
     // Public and [SerializeField] fields (not properties); enums as numbers; null strings, arrays and classes written empty.

@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale { get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }

@@ -31,38 +31,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // Rotation matrix entries of R = Ry * Rx * Rz.
-                float m12 = 2f * (y * z - w * x);
-                float sx = Mathf.Clamp(-m12, -1f, 1f);
-                float ex, ey, ez;
-                if (Math.Abs(sx) < 0.9999f)
-                {
-                    ex = (float)Math.Asin(sx);
-                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                }
-                else
-                {
-                    ex = (float)(Math.PI / 2 * Math.Sign(sx));
-                    ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
-                    ez = 0f;
-                }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
-
-        static float Wrap(float a)
-        {
-            a %= 360f;
-            if (a < 0f) a += 360f;
-            return a;
-        }
-
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

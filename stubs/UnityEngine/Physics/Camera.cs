@@ -15,7 +15,6 @@ namespace UnityEngine
         static readonly List<Camera> s_All = new List<Camera>();
 
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
 
         public Camera() { s_All.Add(this); }
 
@@ -56,10 +55,10 @@ namespace UnityEngine
             return transform.position + transform.rotation * v;
         }
 
-        // Starts on the near plane and points away from the camera through the screen point.
+        // Starts on the near plane (0.3) and points away from the camera through the screen point.
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            Vector3 origin = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
+            Vector3 origin = ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0.3f));
             return new Ray(origin, origin - transform.position);
         }
     }

@@ -133,7 +133,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public float mass = 1f;
         public bool isKinematic;
-        public bool useGravity = true;
 
         public Rigidbody() { s_All.Add(this); }
 
@@ -179,8 +178,6 @@ namespace UnityEngine
                 best = d;
                 found = true;
                 hitInfo.collider = c;
-                hitInfo.distance = d;
-                hitInfo.point = ray.GetPoint(d);
             }
             return found;
         }
@@ -194,7 +191,7 @@ namespace UnityEngine
             foreach (Rigidbody body in Rigidbody.s_All)
             {
                 if (body.isKinematic || !body.gameObject.activeInHierarchy) continue;
-                if (body.useGravity) body.velocity += gravity * step;
+                body.velocity += gravity * step;
                 body.transform.position += body.velocity * step;
                 moving.Add(body);
             }
