@@ -64,23 +64,26 @@ namespace UnityEngine
             Sync(this);
         }
 
-        // Brings activeInHierarchy of go and its subtree up to date and runs Awake/OnEnable/OnDisable.
+        // Brings activeInHierarchy of go and its subtree up to date, then runs Awake/OnEnable/OnDisable
+        // parent first: as in Unity, a callback already sees the new state of the whole subtree.
         internal static void Sync(GameObject go)
+        {
+            var changed = new List<GameObject>();
+            Mark(go, changed);
+            foreach (GameObject g in changed)
+                foreach (Component c in g.m_Components.ToArray())
+                    c.SyncState();
+        }
+
+        static void Mark(GameObject go, List<GameObject> changed)
         {
             Transform p = go.m_Transform.m_Parent;
             bool hier = go.m_ActiveSelf && !go.m_Dying && !go.m_IsAsset && (p is null || p.m_GameObject.m_Hier);
             if (hier == go.m_Hier) return;
             go.m_Hier = hier;
-            foreach (Component c in go.m_Components.ToArray())
-            {
-                if (go.m_Hier != hier) return;
-                c.SyncState();
-            }
-            foreach (Transform child in go.m_Transform.m_Children.ToArray())
-            {
-                if (go.m_Hier != hier) return;
-                Sync(child.m_GameObject);
-            }
+            changed.Add(go);
+            foreach (Transform child in go.m_Transform.m_Children)
+                Mark(child.m_GameObject, changed);
         }
 
         internal void DestroyTree()
