@@ -177,6 +177,10 @@ public class AdsManager : DLSingleton<AdsManager> {
                 }
             } else if ("onRewardVerify" == evt.funcName) {
             } else if ("onAdClose" == evt.funcName) {
+                // A tag still set means the video closed before completing: music resumes here.
+                if (listenerTag_ != null && musicWasOn_ && null != UIManager.MusicAudioSource) {
+                    UIManager.MusicAudioSource.Play();
+                }
                 listenerTag_ = null;
                 if (adLoader_ == null) {
                     LoadRewardAd(3.0f);
@@ -301,12 +305,11 @@ public class AdsManager : DLSingleton<AdsManager> {
             currentUFOAdType = AdsType.Coin;
             if (freeUFO) {
                 int randomAddition = UnityEngine.Random.Range(0, 100);
-                // The two checks read each other's timer: the coin-boost timer gates AttackX2 and
-                // the attack-boost timer gates CoinX2. A roll above 80 is tried first, so 61 to 80
-                // falls through to the second branch.
-                if (SaveData.ADS_DOUBLE_COIN_TIME.VALUE < 1 && randomAddition > 80) {
+                // Each boost is offered only while its own timer is out. A roll above 80 is tried
+                // first, so 61 to 80 falls through to the second branch.
+                if (SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE < 1 && randomAddition > 80) {
                     currentUFOAdType = AdsType.AttackX2;
-                }else if(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE < 1 && randomAddition > 60) {
+                }else if(SaveData.ADS_DOUBLE_COIN_TIME.VALUE < 1 && randomAddition > 60) {
                     currentUFOAdType = AdsType.CoinX2;
                 }
             } else if (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE > 0){

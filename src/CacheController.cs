@@ -221,9 +221,7 @@ public class CacheController : DLSingleton<CacheController>
         if (null == go) {
             go = Instantiate(origin, position, rotation, parent);
         } else {
-            if (null != parent) {
-                go.transform.SetParent(parent, false);
-            }
+            go.transform.SetParent(parent, false);
                 
             go.transform.position = position;
             go.transform.rotation = rotation;
@@ -251,6 +249,11 @@ public class CacheController : DLSingleton<CacheController>
         var ai = GetActiveInstance(gameObject);
 
         if (null == ai) return;
+
+        // An object already waiting in the queue is not queued a second time.
+        for (int i = 0; i < reclaimPending_.Count; ++i) {
+            if (reclaimPending_[i].instance == gameObject) return;
+        }
 
         NoOrderArray<CacheEntry> cachedList;
         

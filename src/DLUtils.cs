@@ -146,8 +146,9 @@ public class DLUtils
 
         // Total time in the air(HorizVelocity = HorizDist/TotalTime
         float totalTime = t1 + t2;
-        // Horizontal speed is spread over the whole flight, rise plus fall.
-        float horizontalSpeed = range / totalTime;
+        // Horizontal speed is spread over the whole flight, rise plus fall; with no flight time
+        // (apex at both ends' height) there is none.
+        float horizontalSpeed = totalTime > 0.0f ? range / totalTime : 0.0f;
 
 
         InitialVelocity.x = horizontalSpeed * horizontalDir.x;

@@ -1037,8 +1037,7 @@ public class GameSettings {
 				//則補上 5000 * 瞬間移動次數
 				if (SaveData.GOLD.GetGold() < (uint)(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE*5000))
 				{
-					// AddGold is passed the current gold plus the target, not only the shortfall.
-					SaveData.GOLD.AddGold(SaveData.GOLD.GetGold() + (uint)(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE*5000), false, true);
+					SaveData.GOLD.AddGold((uint)(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE*5000) - SaveData.GOLD.GetGold(), false, true);
 				}
             }
 			int currentMission = SaveData.MISSION_LEVEL.VALUE;

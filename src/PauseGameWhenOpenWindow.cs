@@ -23,7 +23,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
 
     private string GetWindowName()
     {
-        if (null != windowName)
+        if (!string.IsNullOrEmpty(windowName))
             return windowName;
 
         UIElement uiElement = this.GetComponent<UIElement>();
@@ -75,7 +75,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
 
         // Panel events go out only when windowName is set in the inspector, in the order
         // will-open, opened, will-close, closed, and need no listener.
-        if (null != windowName)
+        if (!string.IsNullOrEmpty(windowName))
         {
             Messenger<string, GameObject>.Broadcast("panel-will-open", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
@@ -93,7 +93,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
         if (hideBuyCubeButton)
             Messenger<bool>.Broadcast(DLEvents.UI_SWITCH_BUY_CUBE_BUTTON, true);
 
-        if (null != windowName)
+        if (!string.IsNullOrEmpty(windowName))
         {
             Messenger<string, GameObject>.Broadcast("panel-will-close", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
@@ -101,7 +101,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
 
     void OnInAnimationsFinish()
     {
-        if (null != windowName)
+        if (!string.IsNullOrEmpty(windowName))
         {
             Messenger<string, GameObject>.Broadcast("panel-opened", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
@@ -109,7 +109,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
 
     void OnOutAnimationsFinish()
     {
-        if (null != windowName)
+        if (!string.IsNullOrEmpty(windowName))
         {
             Messenger<string, GameObject>.Broadcast("panel-closed", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }

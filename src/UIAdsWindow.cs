@@ -151,8 +151,7 @@ public class UIAdsWindow : MonoBehaviour
                 watchAdButton.gameObject.SetActive(false);
                 closeButton.gameObject.SetActive(false);
                 freeButton.gameObject.SetActive(true);
-                // This listener is removed in OnDisable only while the free button is still active
-                // in the hierarchy; the free button is hidden or shown only here.
+                // This listener is removed in OnDisable; the free button is hidden or shown only here.
                 freeButton.onClick.AddListener(OnClickFreeButton);
 
                 // 在免费的情况下,用文字间的 "|time|" 表示效应的时间,点击按钮时根据参数播放动画.
@@ -233,7 +232,7 @@ public class UIAdsWindow : MonoBehaviour
 
         if (UFOADS)
         {
-            if (null != freeButton && freeButton.gameObject.activeInHierarchy)
+            if (null != freeButton)
             {
                 freeButton.onClick.RemoveListener(OnClickFreeButton);
             }
@@ -255,8 +254,10 @@ public class UIAdsWindow : MonoBehaviour
         {
             if (SaveData.IS_PREMIUM_USER.VALUE)
             {
-                // glowAnimi is not null-checked on this path, unlike the one below.
-                glowAnimi.DOComplete();
+                if (null != glowAnimi)
+                {
+                    glowAnimi.DOComplete();
+                }
                 return;
             }
         }

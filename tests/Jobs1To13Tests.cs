@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DoozyUI;
 using UnityEngine;
 using Xunit;
@@ -392,6 +391,16 @@ public class JobTests1
         Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, 297, 300);
         Assert.False(TestGame.Shown("Waiting_Layer"));
         Assert.Equal(1, SaveData.GetInt("exwatchad", 0));
+
+        // Closed before it completes: no reward, and the music paused for the video plays again.
+        host.Execute("click AttackX2_WatchAd");
+        TestGame.RunUntil(host, () => !UIManager.MusicAudioSource.isPlaying, 6);
+        Assert.False(UIManager.MusicAudioSource.isPlaying);
+        int attack = SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE;
+        TTAdController.Instance.OnAdPlayEvent("{\"listener\":\"RewardAdInteractionListener\",\"funcName\":\"onAdClose\"}");
+        Assert.True(UIManager.MusicAudioSource.isPlaying);
+        host.Run(2);
+        Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, attack - 3, attack);
     }
 
     // Job 11
@@ -437,9 +446,8 @@ public class JobTests1
     public void UfoComesFromLevelElevenAndTappingItOpensItsWindow()
     {
         GameHost host = TestGame.StartPlaying(GameSettings.UFO_SHOW_LEVEL);
-        FieldInfo next = typeof(AdsManager).GetField("nextUFOTime", BindingFlags.NonPublic | BindingFlags.Instance);
-        next.SetValue(AdsManager.Instance, 10);
-        typeof(AdsManager).GetField("UFOAdTimer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AdsManager.Instance, 9);
+        TestGame.SetField(AdsManager.Instance, "nextUFOTime", 10);
+        TestGame.SetField(AdsManager.Instance, "UFOAdTimer", 9);
         host.Run(4);
 
         Assert.NotNull(GameObject.Find(GameSettings.RES_UFO + "(Clone)"));
@@ -458,5 +466,17 @@ public class JobTests1
             Assert.True(SaveData.GOLD.GetGold() > gold);
         else
             Assert.InRange((reward == AdsManager.AdsType.AttackX2 ? SaveData.ADS_DOUBLE_ATTACK_TIME : SaveData.ADS_DOUBLE_COIN_TIME).VALUE, 50, 60);
+
+        // A second free UFO: one click of the free button grants its reward once.
+        TestGame.SetField(AdsManager.Instance, "forceFreeUFO", true);
+        TestGame.SetField(AdsManager.Instance, "nextUFOTime", 10);
+        TestGame.SetField(AdsManager.Instance, "UFOAdTimer", 9);
+        host.Run(4);
+        TestGame.SetField(AdsManager.Instance, "currentUFOAdType", AdsManager.AdsType.AttackX2);
+        host.Execute("tap ufo");
+        int attack = SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE;
+        host.Execute("click UFOAd_Free");
+        host.Run(2);
+        Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE - attack, 56, 60);
     }
 }

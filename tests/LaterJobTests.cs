@@ -53,6 +53,15 @@ public class LaterJobSwitchTests
         Assert.False(GameObject.Find("AttackX2_WatchAd").GetComponent<Button>().interactable);
         Assert.False(GameObject.Find("CoinX2_WatchAd").GetComponent<Button>().interactable);
         Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
+
+        // An offer with no glow animation passes the time-over ticks on to the listeners after it.
+        TestGame.SetField(GameObject.Find("CoinX2").GetComponent<UIAdsWindow>(), "glowAnimi", null);
+        SaveData.ADS_DOUBLE_GAME_SPEED_TIME.VALUE = 10;
+        host.Execute("click CloseButton");
+        int ticks = 0;
+        Messenger<AdsManager.AdsType, bool>.AddListener(DLEvents.UI_ADS_TIME_OVER, (type, glow) => ticks++);
+        host.Run(3);
+        Assert.InRange(ticks, 2, 3);
     }
 }
 

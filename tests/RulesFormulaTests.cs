@@ -225,12 +225,12 @@ public class RulesGameSettingsTests
         Assert.Equal(music, GameSettings.MUSIC_STRING);
     }
 
-    // After a leap: level raised past the last threshold with a gold top-up, cells and colours unlocked once.
+    // After a leap: level raised past the last threshold with gold topped up to 5000 a leap, cells and colours unlocked once.
     [Theory]
     [InlineData(0, 5, 100u, 5, 100u, 4, 1, 1)]
-    [InlineData(1, 5, 100u, 31, 5200u, 8, 6, 2)]
+    [InlineData(1, 5, 100u, 31, 5000u, 8, 6, 2)]
     [InlineData(1, 50, 9000u, 50, 9000u, 11, 8, 3)]
-    [InlineData(2, 10, 3000u, 91, 16000u, 14, 10, 3)]
+    [InlineData(2, 10, 3000u, 91, 10000u, 14, 10, 3)]
     public void LowerLevelCheck(int leaps, int level, uint gold, int newLevel, uint newGold, int merge, int turret, int colours)
     {
         RulesKit.FreshSave();

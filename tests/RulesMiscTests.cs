@@ -88,6 +88,13 @@ public class RulesDLUtilsTests
         Assert.Equal(f.z + dir.z * rangeOffset, s.z + v.z * t, 3);
         Assert.Equal(Math.Max(f.y + heightOffset, s.y), s.y + v.y * v.y / (-2 * g), 3);
     }
+
+    // Start and target at one height with no height offset: no flight time, so no speed rather than infinity.
+    [Fact]
+    public void FlatShotHasNoFlightAndNoSpeed()
+    {
+        Assert.Equal(Vector3.zero, DLUtils.FindInitialVelocity(Vector3.zero, new Vector3(5f, 0f, 0f)));
+    }
 }
 
 public class RulesAdBridgeTests

@@ -14,13 +14,16 @@ public class RulesCacheTests
         return CacheController.Instance.InstantiatePrefab(origin, Vector3.zero, Quaternion.identity, null, tag);
     }
 
-    // A reclaimed object waits ~0.1 s before it is handed out again, active.
+    // A reclaimed object waits ~0.1 s before it is handed out again, active, under the parent it is
+    // asked for; reclaiming it twice in that time pools it once.
     [Fact]
     public void ReclaimedObjectIsReused()
     {
         GameHost host = TestGame.StartPlaying();
         GameObject origin = new GameObject("Probe");
-        GameObject a = Spawn(origin, CacheController.CACHE_TAG_BULLET);
+        Transform parent = new GameObject("Parent").transform;
+        GameObject a = CacheController.Instance.InstantiatePrefab(origin, Vector3.zero, Quaternion.identity, parent, CacheController.CACHE_TAG_BULLET);
+        CacheController.Instance.ReclaimInstance(a);
         CacheController.Instance.ReclaimInstance(a);
         Assert.False(a.activeInHierarchy);
         Assert.NotSame(a, Spawn(origin, CacheController.CACHE_TAG_BULLET));
@@ -28,6 +31,7 @@ public class RulesCacheTests
         GameObject b = Spawn(origin, CacheController.CACHE_TAG_BULLET);
         Assert.Same(a, b);
         Assert.True(b.activeInHierarchy);
+        Assert.Null(b.transform.parent);
     }
 
     // Text and gold animations pool 32 per prefab, anything else 8; the rest are destroyed.
