@@ -282,7 +282,7 @@ public class AdsManager : DLSingleton<AdsManager> {
         int leaptUseNumber = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE;
         // For players below level 30 who have lost and never used leapt-through-time, one forced
         // free UFO is set to arrive 3 to 7 ticks later, once more than 60 ticks have passed.
-        if (leaptUseNumber == 0 && SaveData.MISSION_LEVEL.VALUE < 30 && !forceFreeUFO && SaveData.LOST_COUNT_FOR_UFO.VALUE > 0 && UFOAdTimer > 60) {
+        if (leaptUseNumber == 0 && SaveData.MISSION_LEVEL.VALUE < GameSettings.LEAPT_THROUGH_TIME_NEED_LEVEL && !forceFreeUFO && SaveData.LOST_COUNT_FOR_UFO.VALUE > 0 && UFOAdTimer > 60) {
             forceFreeUFO = true;
             UFOAdTimer = nextUFOTime - UnityEngine.Random.Range(3, 8);
         }

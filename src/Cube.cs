@@ -272,7 +272,7 @@ public class Cube : MonoBehaviour
             GameObject bulletPrefab = Resources.Load<GameObject>(bulletPath);
             GameObject bullet = DLSingleton<CacheController>
                 .Instance
-                .InstantiatePrefab(bulletPrefab, firePoint.position, Quaternion.identity, DLSingleton<GameManager>.Instance.BulletContainer, 2);
+                .InstantiatePrefab(bulletPrefab, firePoint.position, Quaternion.identity, DLSingleton<GameManager>.Instance.BulletContainer, CacheController.CACHE_TAG_BULLET);
             bullet.layer = LayerMask.NameToLayer(GameSettings.LAYER_BULLET);
 
             Bullet bulletController = bullet.GetComponent<Bullet>();

@@ -117,9 +117,9 @@ public class CubeManager
 	public void FlushNewMergeContainer()
 	{
 		int cellsCanBeUnclockrd = SaveData.CONTAINER_ON_MERGE_LEVEL_MAP_X.VALUE;
-		if (cellsCanBeUnclockrd>16)
+		if (cellsCanBeUnclockrd>GameSettings.MAX_MERGE_CONTAINER_VALUE)
 		{
-			cellsCanBeUnclockrd = 16;
+			cellsCanBeUnclockrd = GameSettings.MAX_MERGE_CONTAINER_VALUE;
 		}
 		for (int i = 0; i < containerOnMerge.Count; ++i)
 		{
@@ -133,9 +133,9 @@ public class CubeManager
 	public void FlushNewTurretContainer()
 	{
 		int cellsCanBeUnclockrd = SaveData.CONTAINER_ON_TURRET_LEVEL_MAP_X.VALUE;
-		if (cellsCanBeUnclockrd > 12)
+		if (cellsCanBeUnclockrd > GameSettings.MAX_TURRET_CONTAINER_VALUE)
 		{
-			cellsCanBeUnclockrd = 12;
+			cellsCanBeUnclockrd = GameSettings.MAX_TURRET_CONTAINER_VALUE;
 		}
 		for (int i = 0; i < containerOnTurret.Count; ++i)
 		{
@@ -290,7 +290,7 @@ public class CubeManager
 			return;
 		if (SaveData.CUBE_SELLING_PASSED.VALUE)
 			return;
-		if (SaveData.TUTORIAL_PHASE.VALUE <= 600)
+		if (SaveData.TUTORIAL_PHASE.VALUE <= TutorialPhase.MOVE_TURRET)
 			return;
 
 		SaveData.CUBE_SELLING_PASSED.VALUE = true;
@@ -851,12 +851,11 @@ public class CubeManager
   {
     for (int i = 0; i < containerOnMerge.Count; ++i)
     {
-      // 1 and 2 are the slot kinds that SaveData uses for merge and turret containers.
-      SaveData.CONTAINER_CUBE_DATA_CLEAR(1, i);  //1 means ContainerOnMerge
+      SaveData.CONTAINER_CUBE_DATA_CLEAR((int)SaveData.CONTAINER_DATA_TYPE.MERGE, i);
     }
     for (int i = 0; i < containerOnTurret.Count; ++i)
     {
-      SaveData.CONTAINER_CUBE_DATA_CLEAR(2, i);  //2 means ContainerOnTurret
+      SaveData.CONTAINER_CUBE_DATA_CLEAR((int)SaveData.CONTAINER_DATA_TYPE.TURRET, i);
     }
   }
 

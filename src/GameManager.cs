@@ -68,11 +68,11 @@ public class GameManager : DLSingleton<GameManager>
         int tutorialPhase = SaveData.TUTORIAL_PHASE.VALUE;
         // A phase above 900 marks the crystal upgrade tutorial as seen; exactly 900 is moved on to
         // 1000.
-        if (tutorialPhase >= 900) {
-            if (tutorialPhase > 900) {
+        if (tutorialPhase >= TutorialPhase.UPGRADE_CRYSTAL) {
+            if (tutorialPhase > TutorialPhase.UPGRADE_CRYSTAL) {
                 SaveData.TUTORIAL_UPGRADE_CRYSTAL.VALUE = 1;
-            } else if (tutorialPhase == 900) {
-                SaveData.TUTORIAL_PHASE.VALUE = 1000;
+            } else if (tutorialPhase == TutorialPhase.UPGRADE_CRYSTAL) {
+                SaveData.TUTORIAL_PHASE.VALUE = TutorialPhase.TIMEMACHINE;
             }
         }
 
@@ -231,13 +231,13 @@ public class GameManager : DLSingleton<GameManager>
                     int phase = SaveData.TUTORIAL_PHASE.VALUE;
                     // While the tutorial runs (phase under 2000), the normal start-up is skipped:
                     // no first mission, ads buttons or premium bonus here.
-                    if (phase < 2000) {
+                    if (phase < TutorialPhase.FINISHED) {
                         DoozyUI.UIManager.EnableButtonClicks ();
 
                         // Phase 0 means the tutorial has not started, so it is moved to its first
                         // step, 100.
-                        if (0 == phase) {
-                            phase = 100;
+                        if (TutorialPhase.NONE == phase) {
+                            phase = TutorialPhase.BUY_CUBES;
                             SaveData.TUTORIAL_PHASE.VALUE = phase;
                         }
 
@@ -258,9 +258,9 @@ public class GameManager : DLSingleton<GameManager>
 
                 AchievementController.Instance.InitAchievements ();
 
-                int taskTutorState = SaveData.GetInt (8921, 0);
+                int taskTutorState = SaveData.GetInt (TutorialController.TASK_TUTOR_KEY, 0);
                 int missionLevel = SaveData.MISSION_LEVEL.VALUE;
-                if (taskTutorState <= 0 && missionLevel > 18) {
+                if (taskTutorState <= 0 && missionLevel > GameSettings.TASK_TUTORIAL_START_LEVEL) {
                     TutorialController.Instance.TryStartTaskTutor ();
                 }
             }
@@ -314,7 +314,7 @@ public class GameManager : DLSingleton<GameManager>
         GameObject goldPrefab = Resources.Load<GameObject> (GameSettings.RES_GOLD_3D);
         // The prefab is loaded on every call and then placed under Coin3DContainer, so this needs
         // OnSceneLoadCompleted to have run first.
-        GameObject container = CacheController.Instance.InstantiatePrefab (goldPrefab, Vector3.zero, Quaternion.identity, null, 3);
+        GameObject container = CacheController.Instance.InstantiatePrefab (goldPrefab, Vector3.zero, Quaternion.identity, null, CacheController.CACHE_TAG_GOLD_ANIM);
         GoldUnit gold = container.GetComponent<GoldUnit> ();
         gold.transform.SetParent (Coin3DContainer);
         gold.InitialGold (goldValue, goldSize, position, animDelay, forcePower);

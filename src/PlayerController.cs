@@ -175,7 +175,7 @@ public class PlayerController : DLSingleton<PlayerController>
 
         // After tutorial phase 600, the sell tip shows on about 30% of pickups until the player
         // has sold a cube. Only one exists at a time.
-        if (SaveData.TUTORIAL_PHASE.VALUE > 600
+        if (SaveData.TUTORIAL_PHASE.VALUE > TutorialPhase.MOVE_TURRET
                 && SaveData.CUBE_SELLING_PASSED.VALUE
                 && !SaveData.SOLD_CUBE.VALUE
                 && Random.Range(0f, 1f) < 0.3f)
@@ -208,7 +208,7 @@ public class PlayerController : DLSingleton<PlayerController>
             }
         }
 
-        if (SaveData.TUTORIAL_PHASE.VALUE > 600)
+        if (SaveData.TUTORIAL_PHASE.VALUE > TutorialPhase.MOVE_TURRET)
         {
             // The ashcan effect is made once and replayed on later pickups. DropCube only stops
             // it.

@@ -34,7 +34,7 @@ public class TutorialController : DLSingleton<TutorialController>
 
     const int CUBES_TO_BUY = 2;
     const int MERGES_IN_MERGE_CUBES_2 = 5;
-    const int TASK_TUTOR_KEY = 8921;
+    public const int TASK_TUTOR_KEY = 8921;
 
     int mergeCount = 0;
     bool listening = false;

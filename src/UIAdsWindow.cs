@@ -461,7 +461,7 @@ public class UIAdsWindow : MonoBehaviour
             int iTutorialPhase = SaveData.TUTORIAL_PHASE.VALUE;
             // During tutorial phase 700 the double-attack bonus is granted without playing an ad
             // and the tutorial is notified; phase 800 does the same for auto merge.
-            if (700 == iTutorialPhase)
+            if (TutorialPhase.ATTACK_X2_ADS == iTutorialPhase)
             {
                 SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE += AdsManager.Instance.ads_double_attack_bonus_time;
 
@@ -472,7 +472,7 @@ public class UIAdsWindow : MonoBehaviour
         else if (AdsManager.AdsType.AutoMerge == adType)
         {
             int iTutorialPhase = SaveData.TUTORIAL_PHASE.VALUE;
-            if (800 == iTutorialPhase)
+            if (TutorialPhase.AUTO_MERGE == iTutorialPhase)
             {
                 SaveData.ADS_AUTO_MERGE_TIME.VALUE += AdsManager.Instance.ads_auto_merge_bonus_time;
 

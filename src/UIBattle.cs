@@ -53,7 +53,7 @@ public class UIBattle : MonoBehaviour
 
         // The damage tip comes from the cache controller and goes back through ReclaimInstance
         // when its move ends, so it is not destroyed.
-        GameObject tipGO = DLSingleton<CacheController>.Instance.InstantiatePrefab(Resources.Load<GameObject>(GameSettings.RES_TIP_DAMAGE), Vector3.zero, Quaternion.identity, this.transform, 1);
+        GameObject tipGO = DLSingleton<CacheController>.Instance.InstantiatePrefab(Resources.Load<GameObject>(GameSettings.RES_TIP_DAMAGE), Vector3.zero, Quaternion.identity, this.transform, CacheController.CACHE_TAG_TEXT);
         TMPro.TextMeshProUGUI damageTip = tipGO.GetComponent<TMPro.TextMeshProUGUI>();
         damageTip.text = DLUtils.ConvertIntToString(hitValue, 2);
         damageTip.color = CubeSetting.ColorFromColorType(colorType);
