@@ -139,7 +139,7 @@ public class AdsManager : DLSingleton<AdsManager> {
             adSlot.userID = "";
             adSlot.orientation = "vertical";
 
-            DLSingleton<TTAdController>.Instance.LoadAd("TTRewardVideoAd", adSlot, "reward");
+            DLSingleton<TTAdController>.Instance.LoadAd(TTAdController.AD_TYPE_REWARD, adSlot, "reward");
 
             if (adLoader_ != null) {
                 adLoader_.Kill();
@@ -216,7 +216,7 @@ public class AdsManager : DLSingleton<AdsManager> {
         // The waiting layer keeps polling for a loaded ad. Returning true ends the wait, and if
         // none is ready the time-out tip is shown.
         UICaller.SHOW_WAITING_LAYER(0.5f, 10, ()=> {
-            if (DLSingleton<TTAdController>.Instance.HasAd("TTRewardVideoAd")) {
+            if (DLSingleton<TTAdController>.Instance.HasAd(TTAdController.AD_TYPE_REWARD)) {
                 bool musicIsOn = DoozyUI.UIManager.Instance.isMusicOn;
                 if (musicIsOn && null != UIManager.MusicAudioSource) {
                     UIManager.MusicAudioSource.Pause();
@@ -231,7 +231,7 @@ public class AdsManager : DLSingleton<AdsManager> {
                 manager.adPid_ = pid;
                 manager.adFinishCallback_ = playVideoFinishedCallback;
 
-                DLSingleton<TTAdController>.Instance.ShowAd("TTRewardVideoAd", tag, null);
+                DLSingleton<TTAdController>.Instance.ShowAd(TTAdController.AD_TYPE_REWARD, tag, null);
 
                 return true;
             }
@@ -486,6 +486,6 @@ public class AdsManager : DLSingleton<AdsManager> {
         int amount = SaveData.GetInt("exwatchad", 0);
         amount++;
         SaveData.SetInt("exwatchad", amount);
-        Messenger<string, int>.Broadcast("game-event-0", "watch-ad", amount);
+        Messenger<string, int>.Broadcast(DLEvents.GAME_SIGNAL, "watch-ad", amount);
     }
 }

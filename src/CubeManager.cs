@@ -247,7 +247,7 @@ public class CubeManager
 						fji.ScaleAxesMultiplier = new Vector3(1, -4, 1f);
 						fji.RotationAxesMultiplier = Vector3.zero;
 						fji.StartJiggle();
-						Messenger<Cube, int>.Broadcast("cube-settled", cube, CountNormalCubes());
+						Messenger<Cube, int>.Broadcast(TutorialEvents.CUBE_SETTLED, cube, CountNormalCubes());
 					}
 				);
 				DOVirtual.DelayedCall(0.8f, delegate () {
@@ -377,7 +377,7 @@ public class CubeManager
 						Cube newGeneratedCube = AddCube(lv + 1, true, colorType, container);
 						// c1 and c2 have already been passed to Destroy when listeners receive
 						// them.
-						Messenger<Cube, Cube, Cube>.Broadcast("cubes-merged", c1, c2, newGeneratedCube, MessengerMode.DONT_REQUIRE_LISTENER);
+						Messenger<Cube, Cube, Cube>.Broadcast(TutorialEvents.CUBES_MERGED, c1, c2, newGeneratedCube, MessengerMode.DONT_REQUIRE_LISTENER);
 						SaveMergeNum(lostCubeColor);
 						DoozyUI.UIManager.PlaySound("NewCube");
 						newGeneratedCube.PlayEffect();
@@ -396,7 +396,7 @@ public class CubeManager
 	{
 		int mergeNum = SaveData.GetInt("excount_cube_merges") + 1;
 		SaveData.SetInt("excount_cube_merges", mergeNum);
-		Messenger<string, int>.Broadcast("game-event-0", "mergecube", mergeNum);
+		Messenger<string, int>.Broadcast(DLEvents.GAME_SIGNAL, "mergecube", mergeNum);
 
 		switch (cubeColor)
 		{
@@ -450,9 +450,9 @@ public class CubeManager
 				cube.Locked = false;
 				CheckAdsAttackX2State(cube);
 				if (cube.FightTypeState == CubeSetting.FightType.cube)
-					Messenger<Cube, int>.Broadcast("cube-settled", cube, CountNormalCubes());
+					Messenger<Cube, int>.Broadcast(TutorialEvents.CUBE_SETTLED, cube, CountNormalCubes());
 				else if (cube.FightTypeState == CubeSetting.FightType.turret)
-					Messenger<Cube, bool>.Broadcast("turret-settled", cube, false);
+					Messenger<Cube, bool>.Broadcast(TutorialEvents.TURRET_SETTLED, cube, false);
 			}
 		);
 	}
@@ -541,7 +541,7 @@ public class CubeManager
 					// When both cubes are manually dragged and then merged
 					cube.FightTypeState = CubeSetting.FightType.cube;
 					newContainer.Cube.FightTypeState = CubeSetting.FightType.cube;
-					Messenger<Cube, Cube>.Broadcast("manual-merge-begin", cube, newContainer.Cube);
+					Messenger<Cube, Cube>.Broadcast(TutorialEvents.MANUAL_MERGE_BEGIN, cube, newContainer.Cube);
 					MergeCube(cube, newContainer.Cube, 0f, 0.2f);
 					return;
 				}
@@ -609,7 +609,7 @@ public class CubeManager
 
 				if(cube.Container is ContainerOnTurret && newContainer is ContainerOnTurret)
 				{
-					Messenger<string, object, object>.Broadcast("simple-trigger", "turret-moved");
+					Messenger<string, object, object>.Broadcast(TutorialEvents.SIMPLE_TRIGGER, TutorialEvents.TRIGGER_TURRET_MOVED);
 				}
 			}
 		}
@@ -674,7 +674,7 @@ public class CubeManager
 								{
 									SellCube(cube);
 									// "cube-sold" is broadcast only on this unconfirmed path.
-									Messenger<Cube>.Broadcast("cube-sold", cube);
+									Messenger<Cube>.Broadcast(TutorialEvents.CUBE_SOLD, cube);
 								}
 							}
 							else
@@ -692,7 +692,7 @@ public class CubeManager
 						// A cube placed in a turret slot has its constant jiggle turned off.
 						cube.gameObject.GetComponent<FIMSpace.Jiggling.FJiggling_Simple>().ConstantJiggleValue = 0.0f;
 						cube.FightTypeState = CubeSetting.FightType.turret;
-						Messenger<Cube, bool>.Broadcast("turret-settled", cube, diffContainer);
+						Messenger<Cube, bool>.Broadcast(TutorialEvents.TURRET_SETTLED, cube, diffContainer);
 					}
 					else if (newContainer is ContainerOnMerge)
 					{
@@ -701,7 +701,7 @@ public class CubeManager
 						// "cube-settled" is broadcast only when no merge started.
 						if (!TryToMergeCube(cube, 0f))
 						{
-							Messenger<Cube, int>.Broadcast("cube-settled", cube, CountNormalCubes());
+							Messenger<Cube, int>.Broadcast(TutorialEvents.CUBE_SETTLED, cube, CountNormalCubes());
 						}
 					}
 					CheckAdsAttackX2State(cube);

@@ -285,7 +285,7 @@ public class GameManager : DLSingleton<GameManager>
                 int gemValue = SaveData.GEM.VALUE + 100;
                 SaveData.GEM.VALUE = gemValue;
 
-                Messenger<int>.Broadcast ("g-add-gem", 100);
+                Messenger<int>.Broadcast (DLEvents.ADD_GEM, 100);
                 // Only broadcast when there is a listener.
                 if (MessengerInternal.eventTable.ContainsKey (DLEvents.UI_UPDATE_GEM_AMOUNT)) {
                     Messenger<bool, int, int>.Broadcast (DLEvents.UI_UPDATE_GEM_AMOUNT, true, 100, gemValue);

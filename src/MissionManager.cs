@@ -65,7 +65,7 @@ public class MissionManager {
 
 		addEnemyWaitTween = DOVirtual.DelayedCall(delayTime, () =>
         {
-            Messenger<string,object,object>.Broadcast("simple-trigger","mission-start", missionData.MissionLevel);
+            Messenger<string,object,object>.Broadcast(TutorialEvents.SIMPLE_TRIGGER,TutorialEvents.TRIGGER_MISSION_START, missionData.MissionLevel);
 
 			// Elite slots are drawn from indexes 0 to EnemyCount; each spawn checks whether its
 			// index was drawn.
@@ -200,9 +200,9 @@ public class MissionManager {
 			} else {
 				SaveData.BOSS_CHALLENGE_LOST_FIRSTTIME.VALUE = 0;
 			}
-			Messenger<string, object, object>.Broadcast ("simple-trigger", "boss-ready-cha", missionData.MissionLevel);
+			Messenger<string, object, object>.Broadcast (TutorialEvents.SIMPLE_TRIGGER, TutorialEvents.TRIGGER_BOSS_CHALLENGE_READY, missionData.MissionLevel);
 		}
-        Messenger<string,object,object>.Broadcast("simple-trigger","mission-failed", missionData.MissionLevel);
+        Messenger<string,object,object>.Broadcast(TutorialEvents.SIMPLE_TRIGGER,TutorialEvents.TRIGGER_MISSION_FAILED, missionData.MissionLevel);
 
         
 		int from = missionData.MissionLevel;
@@ -214,7 +214,7 @@ public class MissionManager {
 			SaveData.MISSION_LEVEL.VALUE = to;
         }
         SaveData.SAVE_ALL_TO_PLAYER_PREFS();
-		Messenger<int, int>.Broadcast ("mission-level-update", from, to);
+		Messenger<int, int>.Broadcast (TutorialEvents.MISSION_LEVEL_UPDATE, from, to);
 
         Messenger<bool,bool>.Broadcast(DLEvents.UI_END_MISSION, false, missionData.BossMission);
 
@@ -264,18 +264,18 @@ public class MissionManager {
 		if (enemy.IsElite) {
 			int eliteNum = SaveData.GetInt ("exelite_kills", 0) + 1;
 			SaveData.SetInt ("exelite_kills", eliteNum);
-			Messenger<string,int,int>.Broadcast ("g-kill-event", "elite", eliteNum,1);
+			Messenger<string,int,int>.Broadcast (DLEvents.KILL_EVENT, "elite", eliteNum,1);
 			return;
 		}
 		if (enemy.IsBoss) {
 			int bossNum = SaveData.GetInt ("exboss_kills",0) + 1;
 			SaveData.SetInt ("exboss_kills", bossNum);
-			Messenger<string,int,int>.Broadcast ("g-kill-event", "boss", bossNum,1);
+			Messenger<string,int,int>.Broadcast (DLEvents.KILL_EVENT, "boss", bossNum,1);
 			return;
 		}
 		int monster = SaveData.GetInt ("exmonster_kills",0) + 1;
 		SaveData.SetInt ("exmonster_kills", monster);
-		Messenger<string,int,int>.Broadcast ("g-kill-event", "monster", monster,1);
+		Messenger<string,int,int>.Broadcast (DLEvents.KILL_EVENT, "monster", monster,1);
 
     }
 
@@ -319,7 +319,7 @@ public class MissionManager {
 
 
             //發送卡popup
-            Messenger<List<CardsData.Data>>.Broadcast("g-cards-launch", dropCards);
+            Messenger<List<CardsData.Data>>.Broadcast(DLEvents.CARDS_ANIM_LAUNCH, dropCards);
          }
 
 			
@@ -360,7 +360,7 @@ public class MissionManager {
                             DLSingleton<GameManager>.Instance.CubeManager.FlushNewMergeContainer();
 
                             UICaller.SHOW_UNLOCKED_TIP(UICaller.UnlockedTipType.Merge, CubeSetting.ColorType.yellow); 
-                            Messenger<string,int>.Broadcast("game-event-0","unlock-merger", _val);
+                            Messenger<string,int>.Broadcast(DLEvents.GAME_SIGNAL,"unlock-merger", _val);
                         }
                     }
                 }
@@ -379,7 +379,7 @@ public class MissionManager {
                             DLSingleton<GameManager>.Instance.CubeManager.FlushNewTurretContainer();
 
                             UICaller.SHOW_UNLOCKED_TIP(UICaller.UnlockedTipType.Turret, CubeSetting.ColorType.yellow);
-                            Messenger<string,int>.Broadcast("game-event-0","unlock-turret", _val);
+                            Messenger<string,int>.Broadcast(DLEvents.GAME_SIGNAL,"unlock-turret", _val);
                         }
                     }
                 }
@@ -418,7 +418,7 @@ public class MissionManager {
                     int from = missionData.MissionLevel;
                     int to = missionData.MissionLevel + 1;
 					SaveData.MISSION_LEVEL.VALUE = to;
-					Messenger<int, int>.Broadcast ("mission-level-update", from, to);
+					Messenger<int, int>.Broadcast (TutorialEvents.MISSION_LEVEL_UPDATE, from, to);
 
 					int _maxMissonLevel = to;
 
@@ -430,7 +430,7 @@ public class MissionManager {
 
 				}
 				else if (BossContinue & GameSettings.IS_BOSS_MISSION (missionData.MissionLevel + 1)) {
-					Messenger<string, object, object>.Broadcast ("simple-trigger", "boss-ready-cha", missionData.MissionLevel);
+					Messenger<string, object, object>.Broadcast (TutorialEvents.SIMPLE_TRIGGER, TutorialEvents.TRIGGER_BOSS_CHALLENGE_READY, missionData.MissionLevel);
 				}
 
 				SaveData.SAVE_ALL_TO_PLAYER_PREFS ();

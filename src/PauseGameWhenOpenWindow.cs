@@ -77,7 +77,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
         // will-open, opened, will-close, closed, and need no listener.
         if (!string.IsNullOrEmpty(windowName))
         {
-            Messenger<string, GameObject>.Broadcast("panel-will-open", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
+            Messenger<string, GameObject>.Broadcast(TutorialEvents.PANEL_WILL_OPEN, windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
     }
 
@@ -95,7 +95,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
 
         if (!string.IsNullOrEmpty(windowName))
         {
-            Messenger<string, GameObject>.Broadcast("panel-will-close", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
+            Messenger<string, GameObject>.Broadcast(TutorialEvents.PANEL_WILL_CLOSE, windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
     }
 
@@ -103,7 +103,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(windowName))
         {
-            Messenger<string, GameObject>.Broadcast("panel-opened", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
+            Messenger<string, GameObject>.Broadcast(TutorialEvents.PANEL_OPENED, windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
     }
 
@@ -111,7 +111,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(windowName))
         {
-            Messenger<string, GameObject>.Broadcast("panel-closed", windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
+            Messenger<string, GameObject>.Broadcast(TutorialEvents.PANEL_CLOSED, windowName, gameObject, MessengerMode.DONT_REQUIRE_LISTENER);
         }
     }
 

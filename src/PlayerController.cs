@@ -115,7 +115,7 @@ public class PlayerController : DLSingleton<PlayerController>
             int exclickufo = SaveData.GetInt("exclickufo", 0);
             ++exclickufo;
             SaveData.SetInt("exclickufo", exclickufo);
-            Messenger<string, int>.Broadcast("game-event-0", "clickufo", exclickufo);
+            Messenger<string, int>.Broadcast(DLEvents.GAME_SIGNAL, "clickufo", exclickufo);
         }
     }
 
@@ -166,11 +166,11 @@ public class PlayerController : DLSingleton<PlayerController>
         if (cube.Container is ContainerOnMerge)
         {
             cube.GetComponent<FIMSpace.Jiggling.FJiggling_Simple>().StartJiggle();
-            Messenger<Cube, int>.Broadcast("cube-picked", cube, 0);
+            Messenger<Cube, int>.Broadcast(TutorialEvents.CUBE_PICKED, cube, 0);
         }
         else if (cube.Container is ContainerOnTurret)
         {
-            Messenger<Cube, int>.Broadcast("cube-picked", cube, 0);
+            Messenger<Cube, int>.Broadcast(TutorialEvents.CUBE_PICKED, cube, 0);
         }
 
         // After tutorial phase 600, the sell tip shows on about 30% of pickups until the player

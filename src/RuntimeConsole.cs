@@ -125,7 +125,7 @@ public class RuntimeConsole : MonoBehaviour
     {
         SaveData.GEM.VALUE += System.Convert.ToInt32(value);
         // The broadcast carries the signed change, negative values included.
-        Messenger<int>.Broadcast("g-add-gem", System.Convert.ToInt32(value));
+        Messenger<int>.Broadcast(DLEvents.ADD_GEM, System.Convert.ToInt32(value));
     }
 
 

@@ -465,7 +465,7 @@ public class UIAdsWindow : MonoBehaviour
             {
                 SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE += AdsManager.Instance.ads_double_attack_bonus_time;
 
-                Messenger<string>.Broadcast("button-clcked", "watchads-attack", MessengerMode.DONT_REQUIRE_LISTENER);
+                Messenger<string>.Broadcast(TutorialEvents.BUTTON_CLICKED, "watchads-attack", MessengerMode.DONT_REQUIRE_LISTENER);
                 return;
             }
         }
@@ -476,7 +476,7 @@ public class UIAdsWindow : MonoBehaviour
             {
                 SaveData.ADS_AUTO_MERGE_TIME.VALUE += AdsManager.Instance.ads_auto_merge_bonus_time;
 
-                Messenger<string>.Broadcast("button-clcked", "watchads-automerge", MessengerMode.DONT_REQUIRE_LISTENER);
+                Messenger<string>.Broadcast(TutorialEvents.BUTTON_CLICKED, "watchads-automerge", MessengerMode.DONT_REQUIRE_LISTENER);
                 return;
             }
         }
@@ -545,7 +545,7 @@ public class UIAdsWindow : MonoBehaviour
                             }
 
                             SaveData.GEM.VALUE += AdsManager.Instance.shop_gem_bonus_pre_ads;
-                            Messenger<int>.Broadcast("g-add-gem", AdsManager.Instance.shop_gem_bonus_pre_ads);
+                            Messenger<int>.Broadcast(DLEvents.ADD_GEM, AdsManager.Instance.shop_gem_bonus_pre_ads);
                             // One flying icon per gem, purely visual; the balance is already
                             // increased above, and each landing icon asks the gem counter to
                             // refresh.
@@ -634,13 +634,13 @@ public class UIAdsWindow : MonoBehaviour
                     // broadcast with each completion.
                     int t_Value = SaveData.GetInt("exacspd2", 0) + 1;
                     SaveData.SetInt("exacspd2", t_Value);
-                    Messenger<string, int>.Broadcast("game-event-0", "active-speedx2", t_Value);
+                    Messenger<string, int>.Broadcast(DLEvents.GAME_SIGNAL, "active-speedx2", t_Value);
                 }
                 else if (AdsManager.AdsType.AutoMerge == adType)
                 {
                     int t_Value = SaveData.GetInt("exactam2", 0) + 1;
                     SaveData.SetInt("exactam2", t_Value);
-                    Messenger<string, int>.Broadcast("game-event-0", "active-automerge", t_Value);
+                    Messenger<string, int>.Broadcast(DLEvents.GAME_SIGNAL, "active-automerge", t_Value);
                 }
 
                 if(UFOADS)
