@@ -262,7 +262,7 @@ public class AdsManager : DLSingleton<AdsManager> {
             // 200 after two losses and 120 after four or more. It is never below 10.
             nextUFOTime = UnityEngine.Random.Range(ufo_ad_interval - 10, ufo_ad_interval + 20);
             if (FreeUFO) {
-                nextUFOTime = (int)nextUFOTime / 2;
+                nextUFOTime = nextUFOTime / 2;
             }else {
                 int lostCount = SaveData.LOST_COUNT_FOR_UFO.VALUE;
                 if (lostCount > 0) {

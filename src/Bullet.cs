@@ -369,8 +369,7 @@ public class Bullet : MonoBehaviour
         // 100.0 forces floating division. Base bonus is 10%, so crit card 0 gives ×1.1 and crit
         // card 20 gives ×1.3.
         double damageRate = (100 + basic_crit_damage + crit) / 100.0;
-        double result = damageValue * damageRate;
-        return result;
+        return damageValue * damageRate;
     }
     #endregion
 }

@@ -183,9 +183,7 @@ public class DLUtils
         else
             S2 = S1.ToString();
 
-        string goalString = string.Format("{0}:{1}", M2, S2);
-
-        return goalString;
+        return string.Format("{0}:{1}", M2, S2);
     }
 
 
@@ -222,9 +220,7 @@ public class DLUtils
         else
             S2 = S1.ToString();
 
-        string goalString = string.Format("{0}:{1}:{2}", H2, M2, S2);
-
-        return goalString;
+        return string.Format("{0}:{1}:{2}", H2, M2, S2);
     }
 
 

@@ -95,12 +95,10 @@ public class GameManager : DLSingleton<GameManager>
         // Stores the gold and gem amounts once, on the first load that lacks these keys; later
         // loads keep the first stored values.
         if (!SaveData.ContainsData (8919)) {
-            long tempGold = SaveData.GOLD.GetGold ();
-            SaveData.SetLong (8919, tempGold);
+            SaveData.SetLong (8919, SaveData.GOLD.GetGold ());
         }
         if (!SaveData.ContainsData (8920)) {
-            long tempGem = SaveData.GEM.VALUE;
-            SaveData.SetLong (8920, tempGem);
+            SaveData.SetLong (8920, SaveData.GEM.VALUE);
         }
 
         // Old containers are destroyed before new ones are made, so a repeated load does not leave

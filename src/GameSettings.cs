@@ -373,14 +373,14 @@ public class GameSettings {
             // Extra gold is a random bonus from 0 to a fifth of the current value, inclusive,
             // since the int overload of Random.Range excludes its upper bound; at 20 gold that
             // adds 0 to 4.
-            goldValue += (uint)Convert.ToUInt32(UnityEngine.Random.Range(0, (int)(goldValue / 5) + 1));
+            goldValue += Convert.ToUInt32(UnityEngine.Random.Range(0, (int)(goldValue / 5) + 1));
         }
 
 		// 乘算益處
 		double addition = CARDS_ADDITION (CardsData.CardType.CoinDropRate)/100d;
 		// Coin-drop cards scale the total, so a 25 percent bonus turns 12 gold into 15; the cast
 		// to uint truncates any fraction.
-		goldValue = (uint)((double)goldValue +((double)goldValue * addition));
+		goldValue = (uint)(goldValue + goldValue * addition);
 		return goldValue;
 	}
 
@@ -399,7 +399,7 @@ public class GameSettings {
 
         // Without a product or editor count, one card drops per 49 mission levels, rounded up:
         // level 1 gives 1, level 50 gives 2, level 99 gives 3.
-        var dropCardCount = productModel? 1 : (editorAssignAmount > 0? editorAssignAmount : (int)System.Math.Ceiling((double)((missionLevel)) / (missionLvRateCoefficient - 1f)));
+        var dropCardCount = productModel? 1 : (editorAssignAmount > 0? editorAssignAmount : (int)System.Math.Ceiling((double)missionLevel / (missionLvRateCoefficient - 1f)));
 
         var mLevel = 0;
 
@@ -676,14 +676,14 @@ public class GameSettings {
         // of the normal step.
         if (_currentMissionLevel > _currentLeaptKeyLevel)
         {
-            enemy_pow = (double)_currentMissionLevel * (double)DLSingleton<AdsManager>.Instance.enemy_life_pow_add_per_level_force;
+            enemy_pow = _currentMissionLevel * (double)DLSingleton<AdsManager>.Instance.enemy_life_pow_add_per_level_force;
         }
         else
         {
-            enemy_pow = (double)_currentMissionLevel * (double)DLSingleton<AdsManager>.Instance.enemy_life_pow_add_per_level;
+            enemy_pow = _currentMissionLevel * (double)DLSingleton<AdsManager>.Instance.enemy_life_pow_add_per_level;
         }
 
-        enemy_pow += (double)SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * (double)DLSingleton<AdsManager>.Instance.enemy_life_pow_add_per_world;
+        enemy_pow += SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * (double)DLSingleton<AdsManager>.Instance.enemy_life_pow_add_per_world;
 
         double default_base = 12;
         double pow = Convert.ToDouble(DLSingleton<AdsManager>.Instance.enemy_life_pow) + enemy_pow;
@@ -701,14 +701,12 @@ public class GameSettings {
 		} else if (isBoss) {
 			addition = CARDS_ADDITION (CardsData.CardType.BossLifeDiscount)/100d;
 			life -= life * addition;
-            var playTimeTmp = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE;
-
             //防呆機制
             //如果是瞬間移動的門檻前，血量並不升高
-            if (_currentMissionLevel >= GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(playTimeTmp))
+            if (_currentMissionLevel >= GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE))
             {
                 double addPercentage = 0.5;
-                double also = (double)SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 0.1;
+                double also = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 0.1;
 
                 if (also > addPercentage)
                     also = addPercentage;
@@ -958,7 +956,7 @@ public class GameSettings {
 		// The remote offline factor scales only the card bonus, not the base earnings.
 		addition *= DLSingleton<AdsManager>.Instance.offline_earning_addition;
 
-		tmpOfflineEarningCoin =(uint)((double)tmpOfflineEarningCoin +((double)tmpOfflineEarningCoin * addition));
+		tmpOfflineEarningCoin =(uint)(tmpOfflineEarningCoin + tmpOfflineEarningCoin * addition);
 
 		return tmpOfflineEarningCoin;
 	}

@@ -420,12 +420,10 @@ public class MissionManager {
 					SaveData.MISSION_LEVEL.VALUE = to;
 					Messenger<int, int>.Broadcast (TutorialEvents.MISSION_LEVEL_UPDATE, from, to);
 
-					int _maxMissonLevel = to;
-
-					if (SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE < _maxMissonLevel)
+					if (SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE < to)
 					{
-						SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE = _maxMissonLevel;
-						DLSingleton<UmengSDKController>.Instance.SetUserMaxLevel(_maxMissonLevel);
+						SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE = to;
+						DLSingleton<UmengSDKController>.Instance.SetUserMaxLevel(to);
 					}
 
 				}

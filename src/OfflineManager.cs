@@ -30,7 +30,7 @@ public class OfflineManager : DLSingleton<OfflineManager>
     void Start () 
 	{
 		// Initial saveData if this is the first time to run unity
-		if (LoadUnbiasedTime ().ToBinary () == (long)0)
+		if (LoadUnbiasedTime ().ToBinary () == 0)
 		{
 			SaveUnbiasedTime ();
 		}

@@ -384,11 +384,9 @@ public class RuntimeConsole : MonoBehaviour
     [CommandHandler(Name = "显示方块", Description = "性能测试用。true:开 false:关")]
     public static void TEST_SHOW_CUBES(bool value)
     {
-        var temp = DLSingleton<GameManager>.Instance.CubeManager.cubeList;
-
-        foreach ( var x in temp )
+        foreach ( var cube in DLSingleton<GameManager>.Instance.CubeManager.cubeList )
         {
-            x.gameObject.SetActive(value);
+            cube.gameObject.SetActive(value);
         }
     }
 }

@@ -418,7 +418,7 @@ public class UIAdsWindow : MonoBehaviour
             System.DateTime t_current = UnbiasedTime.Instance.Now();
             System.DateTime t_next = System.DateTime.FromBinary(SaveData.COIN_AD_NEXT_ENABLE_TIME.LOAD(productTag));
             System.TimeSpan t_return = t_next - t_current;
-            t_value = (long)System.Convert.ToInt32(t_return.TotalSeconds);
+            t_value = System.Convert.ToInt32(t_return.TotalSeconds);
             SwitchAdButton(t_value < 0);
         }
 

@@ -101,7 +101,7 @@ public class UIBuyCard : MonoBehaviour
         cardData = GameSettings.DROP_CARD(true, false, 0)[0];
         // Random.Range with ints excludes its upper bound. With a clamped to 1 to 3, the amount is
         // 1 when a is 1 or 2, and 1 or 2 when a is 3.
-        int a = (int)SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE / 2;
+        int a = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE / 2;
         a = Mathf.Clamp(a, 1, 3);
         int randomAmount = Random.Range(1, a);
         cardData.Amount = randomAmount;

@@ -64,8 +64,7 @@ namespace brivario.plugin.toutiao
                 return null;
             }
             // Keys absent from the JSON leave fields at their defaults (null strings, zero codes).
-            TTAdEvent obj = JsonUtility.FromJson<TTAdEvent>(jsonStr);
-            return obj;
+            return JsonUtility.FromJson<TTAdEvent>(jsonStr);
         }
 
         public string ToJson()
