@@ -94,13 +94,13 @@ public class Bullet : MonoBehaviour
     }
     #endregion
 
-    #region Initializ
+    #region Initialize
 
     /// <summary>
     /// Bullets are pooled, so StopAllCall must come first: a "final" call still pending from the
     /// previous flight would otherwise reclaim this bullet mid-flight.
     /// </summary>
-    public void InitialiBulletProperty(double attackPower, float explosionRange, CubeSetting.ColorType colorType)
+    public void InitializeBulletProperty(double attackPower, float explosionRange, CubeSetting.ColorType colorType)
     {
         StopAllCall();
         this.attackPower = attackPower;
@@ -160,14 +160,14 @@ public class Bullet : MonoBehaviour
         {
             projectileParticleInst = DLSingleton<CacheController>.Instance.InstantiatePrefab(projectileParticle, transform.position, transform.rotation, transform, -1);
             projectileParticleInst.transform.localScale = projectileParticle.transform.localScale * myScale;
-            projectileParticleInst.RestartPartcleSystems();
+            projectileParticleInst.RestartParticleSystems();
         }
         
         if (muzzleParticle)
         {
             muzzleEffect = DLSingleton<CacheController>.Instance.InstantiatePrefab(muzzleParticle, transform.position, transform.rotation, DLSingleton<GameManager>.Instance.BulletContainer, -1);
             muzzleEffect.transform.localScale = muzzleParticle.transform.localScale * myScale;
-            muzzleEffect.RestartPartcleSystems();
+            muzzleEffect.RestartParticleSystems();
 
             // The muzzle flash goes back to the pool 1.5 s after launch, whether or not the bullet
             // has hit anything.
@@ -184,10 +184,10 @@ public class Bullet : MonoBehaviour
         // Only the first trigger counts. ExplosionEffect clears the flag, so later contacts in the
         // same step are ignored.
         if (isBulletAlive_)
-            HiteSomeThing(other);
+            HitSomething(other);
     }
 
-    private void HiteSomeThing(Collider other)
+    private void HitSomething(Collider other)
     {
         // An enemy hit does area damage only when explosionRange > 0. A floor hit always takes the
         // area path, and with a range of 0 the strict < test matches no enemy.
@@ -323,7 +323,7 @@ public class Bullet : MonoBehaviour
         if (null != impactParticle)
         {
             impactEffect = DLSingleton<CacheController>.Instance.InstantiatePrefab(impactParticle, transform.position, Quaternion.FromToRotation(Vector3.up, Vector3.one), DLSingleton<GameManager>.Instance.BulletContainer, -1);
-            impactEffect.RestartPartcleSystems();
+            impactEffect.RestartParticleSystems();
             impactEffect.transform.localScale = impactParticle.transform.localScale * myScale;
             // Impact effect goes back to the pool at 3 s. The bullet itself is reclaimed at 3.5 s,
             // after this.

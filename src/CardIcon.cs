@@ -245,7 +245,7 @@ public class CardIcon : MonoBehaviour
             return;
         }
 
-        SwithcAdditionTextVisible(true);
+        SwitchAdditionTextVisible(true);
 
         descriptionText.text = I2.Loc.LocalizationManager.GetTranslation(cardData.descriptionTerm);
 
@@ -264,7 +264,7 @@ public class CardIcon : MonoBehaviour
     /// <summary>
     /// Switch the addition text element(s) visible.
     /// </summary>
-    public void SwithcAdditionTextVisible(bool b)
+    public void SwitchAdditionTextVisible(bool b)
     {
         if (null == descriptionText || null == additionValueText)
         {

@@ -19,7 +19,7 @@ public class Cube : MonoBehaviour
     private CubeBaseProperty baseProperty;
     private bool locked = false;
     private CubeContainer container;
-    private bool draging = false;
+    private bool dragging = false;
 
     GameObject turret;
     public GameObject Turret
@@ -175,16 +175,16 @@ public class Cube : MonoBehaviour
         get { return container; }
     }
 
-    public bool Draging
+    public bool Dragging
     {
         set
         {
-            draging = value;
+            dragging = value;
         }
-        get { return draging; }
+        get { return dragging; }
     }
 
-    public void InitialiCubeBaseProperty(CubeSetting.FightType fightType, CubeSetting.ColorType colorType,
+    public void InitializeCubeBaseProperty(CubeSetting.FightType fightType, CubeSetting.ColorType colorType,
         int secondaryType, int starLevel, int cubeLevel)
     {
         // Built only once. On a cube that already has properties the arguments are ignored, and
@@ -203,7 +203,7 @@ public class Cube : MonoBehaviour
         // Captured before any FightTypeState change reparents the label.
         labelContainerDefaultPos = labelContainer.localPosition;
         meshRender = GetComponent<MeshRenderer>();
-        Draging = false;
+        Dragging = false;
 
         if(null != mergeEffect)
         {
@@ -226,7 +226,7 @@ public class Cube : MonoBehaviour
             attackTimer += Time.deltaTime;
         }
 
-        if (Draging)
+        if (Dragging)
         {
             DLSingleton<GameManager>.Instance.CubeManager.ShowDropPointTip(this);
         }
@@ -276,7 +276,7 @@ public class Cube : MonoBehaviour
             bullet.layer = LayerMask.NameToLayer(GameSettings.LAYER_BULLET);
 
             Bullet bulletController = bullet.GetComponent<Bullet>();
-            bulletController.InitialiBulletProperty(baseProperty.AttackPower, baseProperty.bulletExplosionRange, baseProperty.colorType);
+            bulletController.InitializeBulletProperty(baseProperty.AttackPower, baseProperty.bulletExplosionRange, baseProperty.colorType);
             // Aimed before the impulse. Multiplying by mass makes the resulting velocity
             // independent of the bullet's mass.
             bullet.transform.LookAt(baseProperty.GetAimPosition(target));

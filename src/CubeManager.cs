@@ -116,14 +116,14 @@ public class CubeManager
 	/// </summary>
 	public void FlushNewMergeContainer()
 	{
-		int cellsCanBeUnclockrd = SaveData.CONTAINER_ON_MERGE_LEVEL_MAP_X.VALUE;
-		if (cellsCanBeUnclockrd>GameSettings.MAX_MERGE_CONTAINER_VALUE)
+		int cellsCanBeUnlocked = SaveData.CONTAINER_ON_MERGE_LEVEL_MAP_X.VALUE;
+		if (cellsCanBeUnlocked>GameSettings.MAX_MERGE_CONTAINER_VALUE)
 		{
-			cellsCanBeUnclockrd = GameSettings.MAX_MERGE_CONTAINER_VALUE;
+			cellsCanBeUnlocked = GameSettings.MAX_MERGE_CONTAINER_VALUE;
 		}
 		for (int i = 0; i < containerOnMerge.Count; ++i)
 		{
-			containerOnMerge[i].Locked = i+1 > cellsCanBeUnclockrd;
+			containerOnMerge[i].Locked = i+1 > cellsCanBeUnlocked;
 		}
 	}
 
@@ -132,14 +132,14 @@ public class CubeManager
 	/// </summary>
 	public void FlushNewTurretContainer()
 	{
-		int cellsCanBeUnclockrd = SaveData.CONTAINER_ON_TURRET_LEVEL_MAP_X.VALUE;
-		if (cellsCanBeUnclockrd > GameSettings.MAX_TURRET_CONTAINER_VALUE)
+		int cellsCanBeUnlocked = SaveData.CONTAINER_ON_TURRET_LEVEL_MAP_X.VALUE;
+		if (cellsCanBeUnlocked > GameSettings.MAX_TURRET_CONTAINER_VALUE)
 		{
-			cellsCanBeUnclockrd = GameSettings.MAX_TURRET_CONTAINER_VALUE;
+			cellsCanBeUnlocked = GameSettings.MAX_TURRET_CONTAINER_VALUE;
 		}
 		for (int i = 0; i < containerOnTurret.Count; ++i)
 		{
-			containerOnTurret[i].Locked = i + 1 > cellsCanBeUnclockrd;
+			containerOnTurret[i].Locked = i + 1 > cellsCanBeUnlocked;
 		}
 	}
 
@@ -183,7 +183,7 @@ public class CubeManager
 			cubeObj.transform.localPosition = Vector3.zero;
 
 			// 信息设置
-			cube.InitialiCubeBaseProperty(CubeSetting.FightType.cube, colorType, 1, 1, cubeLevel);
+			cube.InitializeCubeBaseProperty(CubeSetting.FightType.cube, colorType, 1, 1, cubeLevel);
 			cubeList.Add(cube);
 
 			// Idle Animation
@@ -319,7 +319,7 @@ public class CubeManager
 		// unlocked, undragged merge-cell cube with the same level and colour.
 		if (cubeList.Count < 2) return false;
 		Cube otherCube = null;
-		otherCube = cubeList.Find(temp => !temp.Locked && !temp.Draging && temp.CubeLevel == cube.CubeLevel &&
+		otherCube = cubeList.Find(temp => !temp.Locked && !temp.Dragging && temp.CubeLevel == cube.CubeLevel &&
 		temp.ColorType == cube.ColorType &&
 		temp != cube && temp.Container is ContainerOnMerge);
 		if (otherCube != null)

@@ -25,19 +25,19 @@ public class DLUtils
     /// UI坐标转世界坐标，若使用UI坐标控制世界单位，请使用此方法
     /// </summary>
     /// <param name="canvas">UI所属Canvas</param>
-    /// <param name="uiPostion"></param>
+    /// <param name="uiPosition"></param>
     /// <param name="camera">相机</param>
     /// <returns></returns>
-    public static Vector3 UIScreenToWorldPoint(Canvas canvas, Vector3 uiPostion, Camera camera)
+    public static Vector3 UIScreenToWorldPoint(Canvas canvas, Vector3 uiPosition, Camera camera)
     {
         // The input is a world point on the canvas, projected through the canvas camera. The
         // screen point is then projected back through camera, which may be a different camera.
-        uiPostion = canvas.worldCamera.WorldToScreenPoint(uiPostion); //UGUi坐标转屏幕坐标
+        uiPosition = canvas.worldCamera.WorldToScreenPoint(uiPosition); //UGUi坐标转屏幕坐标
 
-        uiPostion.z = 1f; //设定屏幕坐标的平面 (Canvas 在相机的前方1f处)
+        uiPosition.z = 1f; //设定屏幕坐标的平面 (Canvas 在相机的前方1f处)
 
-        uiPostion = camera.ScreenToWorldPoint(uiPostion); //屏幕坐标转世界坐标
-        return uiPostion;
+        uiPosition = camera.ScreenToWorldPoint(uiPosition); //屏幕坐标转世界坐标
+        return uiPosition;
     }
 
 
@@ -82,7 +82,7 @@ public class DLUtils
     /// </summary>
     /// <param name="mousePos"></param>
     /// <returns></returns>
-    public static Vector3 MousePositionInWord(Transform transform, Vector3 mousePos)
+    public static Vector3 MousePositionInWorld(Transform transform, Vector3 mousePos)
     {
         // Using the transform's depth from the camera puts the result on the plane through that
         // transform, parallel to the camera.

@@ -142,7 +142,7 @@ public class Enemy : MonoBehaviour
 
         Messenger<Enemy, double, CubeSetting.ColorType, bool>.Broadcast(DLEvents.UI_HIT_ENEMY, this, value, colorType, critDamage);
         if (currentLife <= 0) {
-            GameManager.Instance.MissionManager.KilleEnemy(this);
+            GameManager.Instance.MissionManager.KillEnemy(this);
         }
     }
     

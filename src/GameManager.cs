@@ -312,8 +312,8 @@ public class GameManager : DLSingleton<GameManager>
         GameObject goldPrefab = Resources.Load<GameObject> (GameSettings.RES_GOLD_3D);
         // The prefab is loaded on every call and then placed under Coin3DContainer, so this needs
         // OnSceneLoadCompleted to have run first.
-        GameObject container = CacheController.Instance.InstantiatePrefab (goldPrefab, Vector3.zero, Quaternion.identity, null, CacheController.CACHE_TAG_GOLD_ANIM);
-        GoldUnit gold = container.GetComponent<GoldUnit> ();
+        GameObject goldObject = CacheController.Instance.InstantiatePrefab (goldPrefab, Vector3.zero, Quaternion.identity, null, CacheController.CACHE_TAG_GOLD_ANIM);
+        GoldUnit gold = goldObject.GetComponent<GoldUnit> ();
         gold.transform.SetParent (Coin3DContainer);
         gold.InitialGold (goldValue, goldSize, position, animDelay, forcePower);
     }

@@ -18,7 +18,7 @@ public static class GameObjectExtensions
     /// <summary>
     /// Plays every particle system on the object and its children from the start.
     /// </summary>
-    public static void RestartPartcleSystems(this GameObject gameObject)
+    public static void RestartParticleSystems(this GameObject gameObject)
     {
         foreach (ParticleSystem ps in gameObject.GetComponentsInChildren<ParticleSystem>())
         {

@@ -706,12 +706,12 @@ public class GameSettings {
             if (_currentMissionLevel >= GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE))
             {
                 double addPercentage = 0.5;
-                double also = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 0.1;
+                double leapPercentage = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 0.1;
 
-                if (also > addPercentage)
-                    also = addPercentage;
+                if (leapPercentage > addPercentage)
+                    leapPercentage = addPercentage;
                 
-                life += life * also;
+                life += life * leapPercentage;
             }
 
 			return life * 4;
@@ -822,15 +822,15 @@ public class GameSettings {
     /// <param name="level">Level.</param>
 	public static int UPGRADE_ADDITION_INDEX(UpgradeData.UpgradeDataType type, int level) {
         // Upgrade types index the data table from one, so type n reads row n-1.
-        int[] tmpAry = DLSingleton<DataManager>.Instance.UpgradeData.m_Data[((int)type)-1].levelKeyPoints;
+        int[] levelKeyPoints = DLSingleton<DataManager>.Instance.UpgradeData.m_Data[((int)type)-1].levelKeyPoints;
         
-        int result = tmpAry.Length-1;
+        int result = levelKeyPoints.Length-1;
 
-        for (int i = 0; i < tmpAry.Length; i++)
+        for (int i = 0; i < levelKeyPoints.Length; i++)
         {
             // The result is the last key point the level has reached, -1 below the first one, and
             // the last index once every key point is reached.
-            if (level < tmpAry[i])
+            if (level < levelKeyPoints[i])
             {
                 result = i-1;
                 break;

@@ -17,7 +17,7 @@ public class MissionManager {
 
 	MissionData missionData;
 	bool missionStarted;
-	Tween watherTween;
+	Tween weatherTween;
 
     /// <summary>
     /// current enemy list
@@ -61,7 +61,7 @@ public class MissionManager {
 
 		// Halt state is read before the wait tween is built, so a halt requested now still pauses
 		// the whole wave.
-		bool bForcePuase = DLSingleton<GameManager>.Instance.HaltTroops;
+		bool bForcePause = DLSingleton<GameManager>.Instance.HaltTroops;
 
 		addEnemyWaitTween = DOVirtual.DelayedCall(delayTime, () =>
         {
@@ -106,7 +106,7 @@ public class MissionManager {
         }, false);
 
 		//當前關卡是否暫時暫停生怪
-		if (bForcePuase)
+		if (bForcePause)
 			addEnemyWaitTween.Pause ();
 
         
@@ -131,14 +131,14 @@ public class MissionManager {
         }
 
 		//隨機的天氣效果
-		if (watherTween == null) {
+		if (weatherTween == null) {
 			// Weather is forced on fixed levels tied to the time-leap count; otherwise it has a
 			// 10% chance.
-			bool temp1 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 0 && missionData.MissionLevel == 12;
-			bool temp2 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 1 && missionData.MissionLevel == (GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 1);
-			bool temp3 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 2 && missionData.MissionLevel == (GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 2);
-			bool temp4 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 3 && missionData.MissionLevel == (GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 3);
-			if (UnityEngine.Random.Range (0, 100) < 10 || temp1 || temp2 || temp3 || temp4) {
+			bool forcedBeforeFirstLeap = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 0 && missionData.MissionLevel == 12;
+			bool forcedAfterFirstLeap = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 1 && missionData.MissionLevel == (GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 1);
+			bool forcedAfterSecondLeap = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 2 && missionData.MissionLevel == (GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 2);
+			bool forcedAfterThirdLeap = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 3 && missionData.MissionLevel == (GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 3);
+			if (UnityEngine.Random.Range (0, 100) < 10 || forcedBeforeFirstLeap || forcedAfterFirstLeap || forcedAfterSecondLeap || forcedAfterThirdLeap) {
 				int sceneCode = GameSettings.GET_SCENE_AND_WAY_CODE ().Item1;
 
 				if (sceneCode == 1) {
@@ -151,10 +151,10 @@ public class MissionManager {
 					DLSingleton<VideoEffectManager>.Instance.snow.gameObject.SetActive (true);
 				}
 
-				watherTween = DOVirtual.DelayedCall (UnityEngine.Random.Range (40f, 60f), () => {
+				weatherTween = DOVirtual.DelayedCall (UnityEngine.Random.Range (40f, 60f), () => {
 					DLSingleton<VideoEffectManager>.Instance.StopAllEffects ();
-					watherTween.Kill ();
-					watherTween = null;
+					weatherTween.Kill ();
+					weatherTween = null;
 				}, true);
 			}
 		}
@@ -279,7 +279,7 @@ public class MissionManager {
 
     }
 
-    public void KilleEnemy(Enemy enemy)
+    public void KillEnemy(Enemy enemy)
     {
         OnEnemyKilled(enemy);
 
@@ -471,7 +471,7 @@ public class MissionManager {
 		}
 		ps.transform.localScale = Vector3.one * explosionSizeRate;
 
-		// Only the visual object is destroyed; gold, cards and victory are handled by KilleEnemy.
+		// Only the visual object is destroyed; gold, cards and victory are handled by KillEnemy.
 		UnityEngine.Object.Destroy(enemy.gameObject);
     }
 
@@ -557,7 +557,7 @@ public class MissionManager {
 	}
 
     //當前關卡是否已開始生怪
-    public bool IsMissonStarted ()
+    public bool IsMissionStarted ()
 	{
 		return missionStarted;
 	}

@@ -29,12 +29,12 @@ public class PasswordConfirmTip : MonoBehaviour
     /// Replaces any earlier callback, then shows the prompt, which registers the button listeners
     /// in OnEnable.
     /// </summary>
-    public void Initializ(string password, UnityAction callbackIfSecsess)
+    public void Initializ(string password, UnityAction callbackIfSuccess)
     {
         this.password = password;
 
         confirmEvent = new UnityEvent();
-        confirmEvent.AddListener(callbackIfSecsess);
+        confirmEvent.AddListener(callbackIfSuccess);
 
         gameObject.SetActive(true);
     }

@@ -161,7 +161,7 @@ public class PlayerController : DLSingleton<PlayerController>
         cube.transform.DOKill();
 
         // The cube is held locked while it is dragged.
-        cube.Draging = true;
+        cube.Dragging = true;
         cube.Locked = true;
         if (cube.Container is ContainerOnMerge)
         {
@@ -228,7 +228,7 @@ public class PlayerController : DLSingleton<PlayerController>
     {
         // CubeManager picks the destination. Dragging is cleared after it runs.
         GameManager.Instance.CubeManager.DropCube(cube, null);
-        cube.Draging = false;
+        cube.Dragging = false;
         pickedCube = null;
 
         if (null != ashcanTip)

@@ -151,7 +151,7 @@ public class RuntimeConsole : MonoBehaviour
         {
             // This is read before the write below, so ReloadScene gets the value from before the
             // change.
-            int currentMissionLevel = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE;
+            int currentWorldLevel = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE;
 
             // World n is stored as n - 1, so world 1 is saved as 0.
             int tempWorldLevel = i - 1;
@@ -162,7 +162,7 @@ public class RuntimeConsole : MonoBehaviour
 
             GameSettings.CHECK_LOWER_MISSION_LEVEL();
 
-            ReloadScene(currentMissionLevel);
+            ReloadScene(currentWorldLevel);
         }
     }
 
@@ -225,18 +225,18 @@ public class RuntimeConsole : MonoBehaviour
                 // The card is saved as unopened before its icon is spawned.
                 SaveData.CARD.SAVE(card);
 
-                var go = Object.Instantiate(Resources.Load<CardIcon3D>(GameSettings.RES_CARD_ICON3D));
+                var card3D = Object.Instantiate(Resources.Load<CardIcon3D>(GameSettings.RES_CARD_ICON3D));
 
                 // Random.Range with ints excludes the upper bound, so the index is 0 to 10 and the
                 // list needs at least 11 entries.
-                var tempCube = DLSingleton<GameManager>.Instance.CubeManager.ContainerOnTurretList[Random.Range(0, 11)];
+                var turretContainer = DLSingleton<GameManager>.Instance.CubeManager.ContainerOnTurretList[Random.Range(0, 11)];
 
-                Vector3 fromPos = tempCube.transform.position;
+                Vector3 fromPos = turretContainer.transform.position;
 
 
-                go.InitializeCard(card, fromPos, GameSettings.CARD_AUTO_PICK_WAIT_TIME, 10f);
+                card3D.InitializeCard(card, fromPos, GameSettings.CARD_AUTO_PICK_WAIT_TIME, 10f);
 
-                go.transform.SetParent(DLSingleton<GameManager>.Instance.Card3DContainer);
+                card3D.transform.SetParent(DLSingleton<GameManager>.Instance.Card3DContainer);
             }
         }
     }
@@ -250,10 +250,10 @@ public class RuntimeConsole : MonoBehaviour
 
     static void ReloadScene(int sceneCode)
     {
-        var uid = DoozyUI.UIManager.GetUiElements("MissionInfo_Panel", "MainUI");
+        var uiElements = DoozyUI.UIManager.GetUiElements("MissionInfo_Panel", "MainUI");
 
         // This needs at least one UI element named MissionInfo_Panel in category MainUI.
-        uid[0].GetComponent<UIMissionInfo>().ResetAllItems(); ///重置mission info item
+        uiElements[0].GetComponent<UIMissionInfo>().ResetAllItems(); ///重置mission info item
 
 
 
@@ -363,20 +363,20 @@ public class RuntimeConsole : MonoBehaviour
     public static void TEST_MAP_MESH(bool value)
     {
         // The leading '/' matches only a root object named map. Find also skips inactive objects.
-        GameObject x = GameObject.Find("/map");
+        GameObject map = GameObject.Find("/map");
 
-        if ( null == x )
+        if ( null == map )
         {
             return;
         }
 
         if ( value )
         {
-            x.GetComponent<MeshRenderer>().enabled = true;
+            map.GetComponent<MeshRenderer>().enabled = true;
         }
         else
         {
-            x.GetComponent<MeshRenderer>().enabled = false;
+            map.GetComponent<MeshRenderer>().enabled = false;
         }
     }
 

@@ -45,14 +45,14 @@ public class ShowFPS_OnGUI : MonoBehaviour {
         if ( !showFPS )
             return;
 
-        GUIStyle bb = new GUIStyle();
-        bb.normal.background = null;    //这是设置背景填充的 
-        bb.normal.textColor = Color.white;   //设置字体颜色的
+        GUIStyle style = new GUIStyle();
+        style.normal.background = null;    //这是设置背景填充的 
+        style.normal.textColor = Color.white;   //设置字体颜色的
         // The font scales with the screen, so a height of 1920 gives 57 px.
-        bb.fontSize = (int)(0.03f * Screen.height);       //当然，这是字体大小 
+        style.fontSize = (int)(0.03f * Screen.height);       //当然，这是字体大小 
 
 
         // The value is shown rounded to two decimals.
-        GUI.Label(new Rect(10, 10, 200, 200), "FPS: " + (Mathf.Round(m_FPS * 100) / 100), bb);
+        GUI.Label(new Rect(10, 10, 200, 200), "FPS: " + (Mathf.Round(m_FPS * 100) / 100), style);
     }
 }

@@ -115,7 +115,7 @@ public class TTAdController : DLSingleton<TTAdController>
 	}
 
 	// event listener
-	public void RegisterListener (OnAdEvent lisener)
+	public void RegisterListener (OnAdEvent listener)
 	{
 
 		if (_destroyed) {
@@ -124,13 +124,13 @@ public class TTAdController : DLSingleton<TTAdController>
 
 		// Removing before adding keeps a listener from being attached twice.
 		if (adEvtListener != null) {
-			adEvtListener -= lisener;
+			adEvtListener -= listener;
 		}
 
-		adEvtListener += lisener;
+		adEvtListener += listener;
 	}
 
-	public void RemoveListener (OnAdEvent lisener)
+	public void RemoveListener (OnAdEvent listener)
 	{
 
 		if (_destroyed) {
@@ -138,7 +138,7 @@ public class TTAdController : DLSingleton<TTAdController>
 		}
 
 		if (adEvtListener != null) {
-			adEvtListener -= lisener;
+			adEvtListener -= listener;
 		}
 	}
 

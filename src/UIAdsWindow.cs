@@ -50,7 +50,7 @@ public class UIAdsWindow : MonoBehaviour
             // with a positive saved amount; if none is found a new card is rolled and saved.
             if (SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(productTag) == false)
             {
-                bool founedAndDestroy = false;
+                bool foundSavedCard = false;
                 for (int i = 0; i < DataManager.Instance.CardsData.m_Data.Length; ++i)
                 {
                     CardsData.Data data = DataManager.Instance.CardsData.m_Data[i];
@@ -60,10 +60,10 @@ public class UIAdsWindow : MonoBehaviour
 
                     cardData = CardsData.GetCopy(data, SavedAmount);
                     ShowCardIcon();
-                    founedAndDestroy = true;
+                    foundSavedCard = true;
                     break;
                 }
-                if (founedAndDestroy == false)
+                if (foundSavedCard == false)
                 {
                     FlushCardProduct();
                 }
@@ -680,7 +680,7 @@ public class UIAdsWindow : MonoBehaviour
                 SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE++;
             }
         }
-        GameObject uflShoot = null;
+        GameObject flyingIcon = null;
         float duration = 1.3f;
         Ease ease = Ease.OutExpo;
         switch (adType)
@@ -688,14 +688,14 @@ public class UIAdsWindow : MonoBehaviour
             case AdsManager.AdsType.AttackX2:
                 if (null != DLSingleton<PlayerController>.Instance.ui_attackx2_icon)
                 {
-                    uflShoot = Instantiate(DLSingleton<PlayerController>.Instance.ui_attackx2_icon, UFOAD_AttackX2Icon.transform.position, Quaternion.identity, DoozyUI.UIManager.GetMasterCanvas(true).Canvas.transform);
-                    uflShoot.transform.DOMove(DLSingleton<PlayerController>.Instance.ui_attackx2_icon.transform.position, duration).SetEase(ease).OnComplete(() =>
+                    flyingIcon = Instantiate(DLSingleton<PlayerController>.Instance.ui_attackx2_icon, UFOAD_AttackX2Icon.transform.position, Quaternion.identity, DoozyUI.UIManager.GetMasterCanvas(true).Canvas.transform);
+                    flyingIcon.transform.DOMove(DLSingleton<PlayerController>.Instance.ui_attackx2_icon.transform.position, duration).SetEase(ease).OnComplete(() =>
                     {
                         // The boost time is added when the icon lands; if the window is torn down
                         // first, the reward still arrives because the tween lives on the master
                         // canvas.
                         SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE += FreeUFOBonusTime;
-                        Destroy(uflShoot);
+                        Destroy(flyingIcon);
                     }).SetUpdate(true);
                 }
                 else
@@ -707,11 +707,11 @@ public class UIAdsWindow : MonoBehaviour
                 if (null != DLSingleton<PlayerController>.Instance.ui_coinx2_icon)
                 {
                     // The coin-boost icon also starts from the attack icon's position.
-                    uflShoot = Instantiate(DLSingleton<PlayerController>.Instance.ui_coinx2_icon, UFOAD_AttackX2Icon.transform.position, Quaternion.identity, DoozyUI.UIManager.GetMasterCanvas(true).Canvas.transform);
-                    uflShoot.transform.DOMove(DLSingleton<PlayerController>.Instance.ui_coinx2_icon.transform.position, duration).SetEase(ease).OnComplete(() =>
+                    flyingIcon = Instantiate(DLSingleton<PlayerController>.Instance.ui_coinx2_icon, UFOAD_AttackX2Icon.transform.position, Quaternion.identity, DoozyUI.UIManager.GetMasterCanvas(true).Canvas.transform);
+                    flyingIcon.transform.DOMove(DLSingleton<PlayerController>.Instance.ui_coinx2_icon.transform.position, duration).SetEase(ease).OnComplete(() =>
                     {
                         SaveData.ADS_DOUBLE_COIN_TIME.VALUE += FreeUFOBonusTime;
-                        Destroy(uflShoot);
+                        Destroy(flyingIcon);
                     }).SetUpdate(true);
                 }
                 else

@@ -63,7 +63,7 @@ public class UIBattle : MonoBehaviour
         damageTip.rectTransform.DOScale(1.3f, 0.8f).SetEase(Ease.OutElastic);
         // The drift target is picked at random, 2 units left or right and 3 to 5 units up, so
         // numbers from repeated hits spread apart.
-        Vector3 targetDistance = new Vector3(damageTip.rectTransform.position.x + Random.Range(-2f, 2f), damageTip.rectTransform.position.y + Random.Range(3f, 5f), damageTip.rectTransform.position.z);
+        Vector3 targetPosition = new Vector3(damageTip.rectTransform.position.x + Random.Range(-2f, 2f), damageTip.rectTransform.position.y + Random.Range(3f, 5f), damageTip.rectTransform.position.z);
 
         UnityEngine.UI.Image frame = damageTip.transform.GetComponentInChildren<UnityEngine.UI.Image>(true);
         if (null != frame)
@@ -72,7 +72,7 @@ public class UIBattle : MonoBehaviour
             // earlier critical hit.
             frame.gameObject.SetActive(isCritDamage);
         }
-        damageTip.rectTransform.DOMove(targetDistance, 1.2f).SetEase(Ease.OutExpo).OnComplete(() =>
+        damageTip.rectTransform.DOMove(targetPosition, 1.2f).SetEase(Ease.OutExpo).OnComplete(() =>
         {
             DLSingleton<CacheController>.Instance.ReclaimInstance(damageTip.gameObject);
         });
