@@ -5,7 +5,7 @@ using DoozyUI;
 using UnityEngine;
 using Xunit;
 
-public class JobTests1
+public class GameplayTests
 {
     static void SaveCell(int type, int index, CubeSetting.ColorType color, int level)
     {
@@ -32,7 +32,6 @@ public class JobTests1
         get { return SaveData.GetInt("exmonster_kills", 0); }
     }
 
-    // Job 1
     [Fact]
     public void StartBuildsTheBoardFromTheSaveAndStartsTheFirstMission()
     {
@@ -58,7 +57,6 @@ public class JobTests1
         Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
     }
 
-    // Job 2
     [Fact]
     public void WonMissionRaisesTheLevelAndUnlocksATurretCell()
     {
@@ -72,7 +70,6 @@ public class JobTests1
         Assert.True(TestGame.Shown("UnlockedTip_Window"));
     }
 
-    // Job 2
     [Fact]
     public void LostMissionLowersTheLevelAndRestarts()
     {
@@ -86,7 +83,6 @@ public class JobTests1
         Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
     }
 
-    // Job 2
     [Fact]
     public void LostBossFightOffersTheChallengeUntilTheBossIsBeaten()
     {
@@ -115,7 +111,6 @@ public class JobTests1
         Assert.Null(GameObject.Find("BossFightButton"));
     }
 
-    // Job 3
     [Fact]
     public void TurretShootsTheEnemyInRange()
     {
@@ -142,7 +137,6 @@ public class JobTests1
         Assert.True(Kills > 0);
     }
 
-    // Job 4
     [Fact]
     public void KillsPayGoldAndDoubleCoinPaysTwice()
     {
@@ -163,7 +157,6 @@ public class JobTests1
         Assert.DoesNotContain(GameManager.Instance.BulletContainer.GetComponentsInChildren<ParticleSystem>(), p => p.name.StartsWith(GameSettings.RES_ENEMY_EXPLOSION));
     }
 
-    // Job 5
     [Fact]
     public void BuyCubeButtonPaysForACubeUntilTheBoardIsFull()
     {
@@ -191,7 +184,6 @@ public class JobTests1
         Assert.Contains("[DoozyUI] PlaySound Error", log);
     }
 
-    // Job 6
     [Fact]
     public void AutoMergeJoinsTwoBoughtCubes()
     {
@@ -214,7 +206,6 @@ public class JobTests1
         Assert.Equal(2, SaveData.CONTAINER_CUBE_DATA_LOAD(SaveData.CONTAINER_DATA_TYPE.MERGE, index).Item2);
     }
 
-    // Job 7
     [Fact]
     public void DragBuildsATurretSwapsMergesAndGoesBack()
     {
@@ -247,7 +238,6 @@ public class JobTests1
         Assert.Equal(Vector3.zero, host.MergeCell(1).Cube.transform.localPosition);
     }
 
-    // Job 7
     [Fact]
     public void AshcanSellsAfterConfirmAndKeepsTheLastThreeCubes()
     {
@@ -278,7 +268,6 @@ public class JobTests1
         Assert.Equal(3, GameManager.Instance.CubeManager.GetCubeNum());
     }
 
-    // Job 8
     [Fact]
     public void CubeCraterUpgradeReplacesLowerCubes()
     {
@@ -315,7 +304,6 @@ public class JobTests1
         Assert.Equal(3, SaveData.GET_UPGRADES_LEVEL(UpgradeData.UpgradeDataType.CubeCrater));
     }
 
-    // Job 9
     [Fact]
     public void TimeLeapCardsAreOpenedOnLoadAndListed()
     {
@@ -339,7 +327,6 @@ public class JobTests1
         Assert.Equal(1, GameObject.Find("Cards_Window").GetComponentsInChildren<CardsListItem>().Length);
     }
 
-    // Job 10
     [Fact]
     public void CardShopSellsForGemsAfterConfirmThenRollsANewOffer()
     {
@@ -364,7 +351,6 @@ public class JobTests1
         Assert.Equal("clicked BuyCard_1_Buy", host.Click("BuyCard_1_Buy"));
     }
 
-    // Job 10
     [Fact]
     public void CardShopWithoutGemsShowsTheTip()
     {
@@ -378,7 +364,6 @@ public class JobTests1
         Assert.False(SaveData.CARD.PRODUCT_SOLD_OUT_STATUS_LOAD(12));
     }
 
-    // Job 11
     [Fact]
     public void WatchedAdGrantsAttackBoostTime()
     {
@@ -403,7 +388,6 @@ public class JobTests1
         Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, attack - 3, attack);
     }
 
-    // Job 11
     [Fact]
     public void TutorialAttackPhaseGrantsWithoutAnAd()
     {
@@ -417,7 +401,6 @@ public class JobTests1
         Assert.Equal(0, SaveData.GetInt("exwatchad", 0));
     }
 
-    // Job 12
     [Fact]
     public void BoostTimesCountDownAndExpire()
     {
@@ -441,7 +424,6 @@ public class JobTests1
         Assert.DoesNotContain(AdsManager.AdsType.SpeedX2, glowing);
     }
 
-    // Job 13
     [Fact]
     public void UfoComesFromLevelElevenAndTappingItOpensItsWindow()
     {

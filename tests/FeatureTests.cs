@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-static class LaterJob
+static class Board
 {
     public static Cube Place(GameHost host, string cell, int level)
     {
@@ -17,7 +17,7 @@ static class LaterJob
     }
 }
 
-public class LaterJobSwitchTests
+public class SwitchTests
 {
     [Fact]
     public void AutoMergeSwitchOffersTheAdWhileLockedAndTurnsOnOnceUnlocked()
@@ -65,7 +65,7 @@ public class LaterJobSwitchTests
     }
 }
 
-public class LaterJobOfflineTests
+public class OfflineTests
 {
     [Fact]
     public void HourAwayShowsThePanelAdDoublesAndCloseDropsTheGold()
@@ -106,7 +106,7 @@ public class LaterJobOfflineTests
     }
 }
 
-public class LaterJobPremiumBonusTests
+public class PremiumBonusTests
 {
     [Fact]
     public void PremiumUserGetsHundredGemsOncePerUtcDay()
@@ -134,7 +134,7 @@ public class LaterJobPremiumBonusTests
     }
 }
 
-public class LaterJobConsoleTests
+public class ConsoleTests
 {
     [Fact]
     public void CommandsChangeWhatTheyName()
@@ -166,14 +166,14 @@ public class LaterJobConsoleTests
     }
 }
 
-public class LaterJobLevelReloadTests
+public class LevelReloadTests
 {
     [Fact]
     public void LevelCommandRebuildsTheBoardFromTheSave()
     {
         GameHost host = TestGame.StartPlaying();
-        LaterJob.Place(host, "m2", 3);
-        LaterJob.Place(host, "t0", 2);
+        Board.Place(host, "m2", 3);
+        Board.Place(host, "t0", 2);
         CubeContainer oldCell = host.MergeCell(2);
 
         host.Execute("console 修改关卡号： -5-");
@@ -189,7 +189,7 @@ public class LaterJobLevelReloadTests
     }
 }
 
-public class LaterJobPasswordTests
+public class PasswordTests
 {
     [Fact]
     public void EmptyWrongAndRightPassword()
@@ -214,7 +214,7 @@ public class LaterJobPasswordTests
     }
 }
 
-public class LaterJobPauseTests
+public class PauseTests
 {
     [Fact]
     public void WindowsPauseNestedAndRestoreTheSpeed()
@@ -253,7 +253,7 @@ public class LaterJobPauseTests
     }
 }
 
-public class LaterJobSaveTests
+public class SaveTests
 {
     [Fact]
     public void ValuesSurviveARestart()
@@ -281,7 +281,7 @@ public class LaterJobSaveTests
     }
 }
 
-public class LaterJobTutorialTests
+public class TutorialTests
 {
     [Fact]
     public void NewPlayerPhasesAdvanceByTheUsersActions()
@@ -315,7 +315,7 @@ public class LaterJobTutorialTests
     }
 }
 
-public class LaterJobTutorialCardsTests
+public class TutorialCardsTests
 {
     [Fact]
     public void CardsPhaseFollowsAutoMergeAndEndsWhenTheCardsWindowOpens()
@@ -338,7 +338,7 @@ public class LaterJobTutorialCardsTests
     }
 }
 
-public class LaterJobAchievementTests
+public class AchievementTests
 {
     [Fact]
     public void MergeCountReachesTheTargetAndAccomplishes()
@@ -346,13 +346,13 @@ public class LaterJobAchievementTests
         GameHost host = TestGame.StartPlaying(1, () => SaveData.SetInt("excount_cube_merges", 48));
         brivario.achievement.Achievement merges = AchievementController.Instance.Achievements.Single(a => a.acDef.eventName == "mergecube");
         Assert.Equal(50, merges.GetMaxProgress());
-        LaterJob.Place(host, "m0", 1);
-        LaterJob.Place(host, "m1", 1);
+        Board.Place(host, "m0", 1);
+        Board.Place(host, "m1", 1);
         host.Execute("drag m0 m1");
         Assert.Equal(49, merges.progressNum);
         Assert.False(merges.accomplished);
 
-        LaterJob.Place(host, "m0", 2);
+        Board.Place(host, "m0", 2);
         host.Execute("drag m0 m1");
         Assert.Equal(50, merges.progressNum);
         Assert.True(merges.accomplished);
@@ -360,7 +360,7 @@ public class LaterJobAchievementTests
     }
 }
 
-public class LaterJobAdBridgeTests
+public class AdBridgeTests
 {
     [Fact]
     public void LoadHasShowAndEventsReachTheListener()
@@ -385,7 +385,7 @@ public class LaterJobAdBridgeTests
     }
 }
 
-public class LaterJobAnalyticsTests
+public class AnalyticsTests
 {
     [Fact]
     public void LevelsAndAdClicksAreLogged()
@@ -397,7 +397,7 @@ public class LaterJobAnalyticsTests
         TestGame.RunUntil(host, () => log.Contains("Umeng.GA.FailLevel(Level_1)"), 30f);
         Assert.Contains("Umeng.GA.FailLevel(Level_1)", log);
 
-        LaterJob.Place(host, "t0", 4);
+        Board.Place(host, "t0", 4);
         TestGame.RunUntil(host, () => log.Contains("Umeng.GA.FinishLevel(Level_1)"), 60f);
         Assert.Contains("Umeng.GA.FinishLevel(Level_1)", log);
         TestGame.RunUntil(host, () => log.Contains("Umeng.GA.SetUserLevel(2)"), 10f);
@@ -408,7 +408,7 @@ public class LaterJobAnalyticsTests
     }
 }
 
-public class LaterJobSmallComponentTests
+public class SmallComponentTests
 {
     [Fact]
     public void StartUpComponents()
@@ -456,7 +456,7 @@ public class LaterJobSmallComponentTests
     }
 }
 
-public class LaterJobRemoteSettingsTests
+public class RemoteSettingsTests
 {
     [Fact]
     public void StartUpdateFailsAndRetriesEverySixtySeconds()
