@@ -221,7 +221,7 @@ public class CardIcon : MonoBehaviour
 
 
         // This checks Unity's object truthiness, which treats a destroyed object as false.
-        if (!!front)
+        if (front)
         {
             // Each front is expected to have a child named "Icon" that holds an Image.
             icon = front.Find("Icon").GetComponent<Image>();

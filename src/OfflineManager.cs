@@ -208,7 +208,7 @@ public class OfflineManager : DLSingleton<OfflineManager>
 		// Share is random from 1 up to 1.5x the average; with 100 coins over 10 drops, up to 15.
 		uint average = totalValue/num;
         
-		return (uint)(UnityEngine.Random.Range(1f, (float)(average + average/2)));
+		return (uint)(UnityEngine.Random.Range(1f, average + average/2));
 	}
 
 
